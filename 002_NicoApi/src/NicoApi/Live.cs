@@ -714,6 +714,7 @@ namespace NicoApi
 		{
 			this._connectedTime = DateTime.Now;
 			_lastCommentNo = 1;
+			_asyncState = AsyncState.Running;
 		
 			System.Threading.ThreadPool.QueueUserWorkItem(
 				new WaitCallback(
