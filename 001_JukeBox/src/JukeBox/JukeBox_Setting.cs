@@ -562,6 +562,7 @@ namespace JukeBox
             this.txtMusicFolder.Name = "txtMusicFolder";
             this.txtMusicFolder.Size = new System.Drawing.Size(591, 20);
             this.txtMusicFolder.TabIndex = 77;
+            this.txtMusicFolder.TextChanged += new System.EventHandler(this.txtMusicFolder_TextChanged);
             // 
             // lblMusicFolder
             // 
@@ -1923,7 +1924,7 @@ namespace JukeBox
 
         private void txtMusicFolder_TextChanged(object sender, EventArgs e)
         {
-
+            _MusicFolderName = txtMusicFolder.Text.Trim();
         }
 
         private void lblMusicFolder_Click(object sender, EventArgs e)
@@ -3193,7 +3194,7 @@ namespace JukeBox
                 }
             }
 
-            return music + "|" + album + "|" + artist;
+            return music + "|" + artist + "|" + album;
         }
 
         public string[] GetMusics()

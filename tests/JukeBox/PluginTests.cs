@@ -1,0 +1,25 @@
+using System.IO;
+using Xunit;
+
+namespace Tests.JukeBox
+{
+    [Collection("JukeBox")]
+    public class PluginTests
+    {
+        [Fact]
+        public void RequestCommentPlaysTheSongAndPostsItsInfo()
+        {
+            using (JukeBoxFixture juke = new JukeBoxFixture())
+            {
+                juke.Window.GetMusics();
+                juke.Comment("曲)night", "user1");
+
+                Assert.Equal(Path.Combine(juke.MusicFolder, "rock/night.mp3"), juke.Window.mediaPlayer.URL);
+                Assert.Equal(WMPLib.WMPPlayState.wmppsPlaying, juke.Window.mediaPlayer.playState);
+                Assert.Equal(new string[] {
+                    "「night」で1曲見つかりました",
+                    "タイトル:ＮＩＧＨＴ　ＤＲＩＶＥ　アルバム:ＲＯＡＤＳ　アーティスト:ＴＨＥ　ＢＡＮＤ" }, juke.Host.Messages.ToArray());
+            }
+        }
+    }
+}
