@@ -1,4 +1,3 @@
-using System.IO;
 using Xunit;
 
 namespace Tests.JukeBox
@@ -14,7 +13,7 @@ namespace Tests.JukeBox
                 juke.Window.GetMusics();
                 juke.Comment("曲)night", "user1");
 
-                Assert.Equal(Path.Combine(juke.MusicFolder, "rock/night.mp3"), juke.Window.mediaPlayer.URL);
+                Assert.Equal(juke.Song("rock/night.mp3"), juke.Playing);
                 Assert.Equal(WMPLib.WMPPlayState.wmppsPlaying, juke.Window.mediaPlayer.playState);
                 Assert.Equal(new string[] {
                     "「night」で1曲見つかりました",

@@ -1602,7 +1602,7 @@ namespace JukeBox
             {
                 string[] ss = MusicLib[i].Split('|');
 
-                string[] Diicn = ss[3].Split('\\');
+                string[] Diicn = ss[3].Split(Path.DirectorySeparatorChar);
 
                 string disappearedTune = Diicn[Diicn.Length - 1];
                 //拡張子を省く
@@ -2098,7 +2098,7 @@ namespace JukeBox
                 }
                 else if (_fontStyle == "太字斜体")
                 {
-                    style = FontStyle.Strikeout;
+                    style = FontStyle.Bold | FontStyle.Italic;
                 }
 
                 _Miniform.txtMusicInfo.Font = new Font(_fontName, _fontSize, style);
@@ -2595,7 +2595,7 @@ namespace JukeBox
                     if (message.Contains("音量は？") == true || message.Contains("音量は?") == true)
                     {
                         //現在の音量
-                        string msg = "現在の音量は " + SoundVolume.ToString() + " です";
+                        string msg = "現在の音量は " + _SoundVolume.ToString() + " です";
                         if (_host.CanPostMessage == true)
                         {
                             try
@@ -2855,13 +2855,13 @@ namespace JukeBox
                     else
                     {
 
-                        if (_MusicFolderName.Substring(_MusicFolderName.Length-1,1)=="\\")
+                        if (_MusicFolderName.Substring(_MusicFolderName.Length-1,1)==Path.DirectorySeparatorChar.ToString())
                         {
-                            stPatterns = "フォルダ LIKE '" + _MusicFolderName + EscapeLikeValue(stPattern) + "\\*'";
+                            stPatterns = "フォルダ LIKE '" + _MusicFolderName + EscapeLikeValue(stPattern) + Path.DirectorySeparatorChar + "*'";
                         }
                         else
                         {
-                            stPatterns ="フォルダ LIKE '"+_MusicFolderName + "\\"+ EscapeLikeValue(stPattern) + "\\*'";
+                            stPatterns ="フォルダ LIKE '"+_MusicFolderName + Path.DirectorySeparatorChar+ EscapeLikeValue(stPattern) + Path.DirectorySeparatorChar + "*'";
                         }
                         
                     }
@@ -3082,7 +3082,7 @@ namespace JukeBox
             int PCDM = 0;
             string music = "";
 
-            string[] file = musicFile.Split('\\');
+            string[] file = musicFile.Split(Path.DirectorySeparatorChar);
             string fileName = file[file.Length - 1];
             string folderPath = musicFile.Replace(fileName, "").Replace(fileName, "");
             Shell32.Shell Shell = new Shell32.Shell();
@@ -3133,7 +3133,7 @@ namespace JukeBox
 
         public string GetMusicInfos(string musicFile)
         {
-            string[] file = musicFile.Split('\\');
+            string[] file = musicFile.Split(Path.DirectorySeparatorChar);
             string fileName = file[file.Length - 1];
             string folderPath = musicFile.Replace(fileName, "").Replace(fileName, "");
             Shell32.Shell Shell = new Shell32.Shell();
