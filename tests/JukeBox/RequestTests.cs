@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
@@ -36,6 +37,7 @@ namespace Tests.JukeBox
 
                 //アーティストに当たる2曲が一覧に並ぶ
                 juke.Find<TextBox>("txtReqTime").Text = "0";
+                Thread.Sleep(50);
                 juke.Comment("曲)the band", "user1");
                 Assert.Equal("「the band」で2曲見つかりました", juke.Host.Messages[2]);
                 DataGridView list = juke.Find<DataGridView>("lsbFileList");

@@ -2178,6 +2178,33 @@ namespace JukeBox
                 }
 
 
+                if (message.Contains("止)") == true || message.Contains("止）") == true)//ニコ動停止機能
+                {
+                    string osirase = "";
+                    if (_PlayMode > 2)
+                    {
+                        osirase = "/stop main";
+                        _host.PostOwnerMessage(osirase, "184");
+                        System.Threading.Thread.Sleep(3000);
+                        osirase = "/play";
+                    }
+                    else
+                    {
+                        osirase = "/stop sub";
+                    }
+                    if (_host.CanPostMessage == true)
+                    {
+                        try
+                        {
+                            _host.PostOwnerMessage(osirase, "184");
+                        }
+                        catch
+                        {
+                        }
+                    }
+                    return;
+                }
+
                 //JukeBox機能無効時は、停)、再)、次)、前)は動作させない
                 if (_JukeBoxAlive == true)
                 {
@@ -2746,31 +2773,6 @@ namespace JukeBox
 
                 }
 
-                if (message.Contains("止)") == true || message.Contains("止）") == true)//ニコ動停止機能
-                {
-                    string osirase = "";
-                    if (_PlayMode > 2)
-                    {
-                        osirase = "/stop main";
-                        _host.PostOwnerMessage(osirase, "184");
-                        System.Threading.Thread.Sleep(3000);
-                        osirase = "/play";
-                    }
-                    else
-                    {
-                        osirase = "/stop sub";
-                    }
-                    if (_host.CanPostMessage == true)
-                    {
-                        try
-                        {
-                            _host.PostOwnerMessage(osirase, "184");
-                        }
-                        catch
-                        {
-                        }
-                    }
-                }
             }
             catch
             {
