@@ -21,6 +21,7 @@ namespace JukeBox
             this.ClientSize = new Size(480, 60);
             this.StartPosition = FormStartPosition.Manual;
             this.ShowInTaskbar = false;
+            this.Name = "MiniForm";
             this.Text = "曲情報";
             this.LocationChanged += new EventHandler(this.MiniForm_LocationChanged);
         }
