@@ -1,0 +1,369 @@
+using System;
+using System.Collections.Generic;
+using System.Security;
+using System.Text;
+using System.Xml;
+
+namespace NicoVideo
+{
+    /// <summary>会員</summary>
+    internal class User
+    {
+        public string Id;
+        public string Mail;
+        public string Password;
+        public string Nickname;
+        public bool Premium;
+    }
+
+    /// <summary>コメント</summary>
+    internal class Chat
+    {
+        public string Thread;
+        public int No;
+        public int Vpos;
+        public long Date;
+        public string Mail;
+        public string UserId;
+        public int Premium;
+        public string Text;
+
+        public string ToXml()
+        {
+            bool anonymous = Array.IndexOf(Mail.Split(' '), "184") >= 0;
+            return string.Format("<chat thread=\"{0}\" no=\"{1}\" vpos=\"{2}\" date=\"{3}\" mail=\"{4}\" user_id=\"{5}\" premium=\"{6}\"{7}>{8}</chat>",
+                Thread, No, Vpos, Date, SecurityElement.Escape(Mail), SecurityElement.Escape(UserId), Premium,
+                anonymous ? " anonymity=\"1\"" : "", SecurityElement.Escape(Text));
+        }
+    }
+
+    /// <summary>コメントのスレッド</summary>
+    internal class CommentThread
+    {
+        public string Id;
+        public List<Chat> Chats = new List<Chat>();
+
+        /// <summary>コメントに番号を付けて加えます。</summary>
+        public Chat Add(int vpos, string mail, string userId, int premium, string text)
+        {
+            Chat chat = new Chat();
+            chat.Thread = Id;
+            chat.No = Chats.Count + 1;
+            chat.Vpos = vpos;
+            chat.Date = Site.Now();
+            chat.Mail = mail ?? "";
+            chat.UserId = userId;
+            chat.Premium = premium;
+            chat.Text = text;
+            Chats.Add(chat);
+            return chat;
+        }
+    }
+
+    /// <summary>NG設定</summary>
+    internal class NgEntry
+    {
+        public string Type;
+        public string Source;
+        public long RegisterTime;
+    }
+
+    /// <summary>生放送</summary>
+    internal class Broadcast
+    {
+        public string Id;
+        public string Community;
+        public string Owner;
+        public string Title;
+        public CommentThread Thread;
+        public long Start;
+        public long End;
+        public bool OnAir;
+        public string Token;
+        public string ExtendCode;
+        public List<string> Viewers = new List<string>();
+        public List<NgEntry> NgList = new List<NgEntry>();
+    }
+
+    /// <summary>
+    /// 代わりのサイトの中身です。site.xml の会員、コミュニティ、放送と、起動してからの操作から答えます。
+    /// </summary>
+    internal class Site
+    {
+        private readonly object _lock = new object();
+        private readonly int _port;
+        private readonly Random _random = new Random();
+        private readonly Dictionary<string, User> _users = new Dictionary<string, User>();
+        private readonly Dictionary<string, List<string>> _communities = new Dictionary<string, List<string>>();
+        private readonly Dictionary<string, Broadcast> _lives = new Dictionary<string, Broadcast>();
+        private readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();
+
+        public static long Now()
+        {
+            return (long)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+        }
+
+        public Site(string dataFile, int port)
+        {
+            _port = port;
+            long started = Now();
+            XmlDocument doc = new XmlDocument();
+            doc.Load(dataFile);
+            foreach (XmlElement e in doc.SelectNodes("site/user"))
+            {
+                User user = new User();
+                user.Id = e.GetAttribute("id");
+                user.Mail = e.GetAttribute("mail");
+                user.Password = e.GetAttribute("password");
+                user.Nickname = e.GetAttribute("nickname");
+                user.Premium = e.GetAttribute("premium") == "1";
+                _users[user.Id] = user;
+            }
+            foreach (XmlElement e in doc.SelectNodes("site/community"))
+            {
+                List<string> members = new List<string>();
+                foreach (XmlNode member in e.SelectNodes("member"))
+                {
+                    members.Add(member.InnerText);
+                }
+                _communities[e.GetAttribute("id")] = members;
+            }
+            foreach (XmlElement e in doc.SelectNodes("site/live"))
+            {
+                Broadcast live = new Broadcast();
+                live.Id = e.GetAttribute("id");
+                live.Community = e.GetAttribute("community");
+                live.Owner = e.GetAttribute("owner");
+                live.Title = e.GetAttribute("title");
+                live.Thread = new CommentThread();
+                live.Thread.Id = e.GetAttribute("thread");
+                live.Start = started + long.Parse(e.GetAttribute("start"));
+                live.End = started + long.Parse(e.GetAttribute("end"));
+                live.OnAir = e.GetAttribute("onair") == "true";
+                live.Token = newKey();
+                live.ExtendCode = newKey();
+                _lives[live.Id] = live;
+            }
+        }
+
+        private string newKey()
+        {
+            return _random.Next().ToString("x8") + _random.Next().ToString("x8");
+        }
+
+        /// <summary>要求に答えます。</summary>
+        public Response Handle(Request request)
+        {
+            lock (_lock)
+            {
+                string sessionId;
+                User user = null;
+                if (request.Cookies.TryGetValue("user_session", out sessionId) && _sessions.ContainsKey(sessionId))
+                {
+                    user = _users[_sessions[sessionId]];
+                }
+                string host = request.Url.Host;
+                string path = request.Url.AbsolutePath;
+                string[] parts = path.Trim('/').Split('/');
+
+                if (host == "secure.nicovideo.jp" && path == "/secure/login")
+                {
+                    return login(request);
+                }
+                if (host == "www.nicovideo.jp" && path == "/my/channel")
+                {
+                    return myPage(user);
+                }
+                if (host == "www.nicovideo.jp" && parts.Length == 3 && parts[0] == "user" && parts[2] == "channel")
+                {
+                    return userPage(parts[1]);
+                }
+                if (host == "com.nicovideo.jp" && parts.Length == 3 && parts[0] == "member")
+                {
+                    return memberPage(user, parts[1], parts[2]);
+                }
+                if (host == "live.nicovideo.jp" && path == "/api/getplayerstatus")
+                {
+                    return playerStatus(user, request.Query["v"]);
+                }
+                if (host == "watch.live.nicovideo.jp" && parts.Length >= 2 && parts[0] == "api")
+                {
+                    return liveApi(request, user, parts);
+                }
+                return new Response(404, "<html><body>404 Not Found</body></html>");
+            }
+        }
+
+        private Response login(Request request)
+        {
+            foreach (User user in _users.Values)
+            {
+                if (user.Mail == request.Form["mail"] && user.Password == request.Form["password"])
+                {
+                    string sessionId = string.Format("user_session_{0}_{1}", user.Id, newKey());
+                    _sessions[sessionId] = user.Id;
+                    Response response = new Response("<html><body>ログインしました。</body></html>");
+                    response.SetCookies.Add(string.Format("user_session={0}; domain=.nicovideo.jp; path=/", sessionId));
+                    return response;
+                }
+            }
+            return new Response("<html><body><p>ログイン情報が間違っています！</p></body></html>");
+        }
+
+        private Response myPage(User user)
+        {
+            if (user == null)
+            {
+                return new Response("<html><body>ログインしてください。</body></html>");
+            }
+            return new Response(string.Format("<html><script>var User = {{\n    id: {0},\n    nickname: \"\" }};</script><body><strong style=\"font-size:16px; line-height:1;\">{1}</strong> さん</body></html>",
+                user.Id, SecurityElement.Escape(user.Nickname)));
+        }
+
+        private Response userPage(string id)
+        {
+            User user;
+            if (!_users.TryGetValue(id, out user))
+            {
+                return new Response(404, "<html><body>お探しのユーザーは存在しません。</body></html>");
+            }
+            return new Response(string.Format("<html><body><h2><strong>{0}</strong>さん</h2></body></html>", user.Nickname));
+        }
+
+        private Response memberPage(User user, string communityId, string memberId)
+        {
+            List<string> members;
+            if (user == null || !_communities.TryGetValue(communityId, out members) || !members.Contains(user.Id))
+            {
+                return new Response("<html><body>このページはコミュニティのメンバーだけが見られます。</body></html>");
+            }
+            if (!members.Contains(memberId))
+            {
+                return new Response("<html><body><p>指定のメンバーは存在しません。</p></body></html>");
+            }
+            return new Response(string.Format("<html><body><p class=\"TXT12\" style=\"margin-top:2px;\"><strong>{0}</strong></p></body></html>",
+                SecurityElement.Escape(_users[memberId].Nickname)));
+        }
+
+        private static Response fail(string root, string code)
+        {
+            return new Response(string.Format("<{0} status=\"fail\" time=\"{1}\"><error><code>{2}</code></error></{0}>", root, Now(), code));
+        }
+
+        private Response playerStatus(User user, string liveId)
+        {
+            Broadcast live;
+            if (user == null)
+            {
+                return fail("getplayerstatus", "notlogin");
+            }
+            if (liveId == null || !_lives.TryGetValue(liveId, out live))
+            {
+                return fail("getplayerstatus", "notfound");
+            }
+            if (!live.OnAir)
+            {
+                return fail("getplayerstatus", "closed");
+            }
+            if (!live.Viewers.Contains(user.Id))
+            {
+                live.Viewers.Add(user.Id);
+            }
+            return new Response(string.Format("<getplayerstatus status=\"ok\" time=\"{0}\"><stream><id>{1}</id><title>{2}</title>"
+                + "<default_community>{3}</default_community><owner_id>{4}</owner_id><base_time>{5}</base_time><open_time>{5}</open_time>"
+                + "<start_time>{5}</start_time><end_time>{6}</end_time></stream><user><user_id>{7}</user_id><nickname>{8}</nickname>"
+                + "<is_premium>{9}</is_premium></user><ms><addr>127.0.0.1</addr><port>{10}</port><thread>{11}</thread></ms></getplayerstatus>",
+                Now(), live.Id, SecurityElement.Escape(live.Title), live.Community, live.Owner, live.Start, live.End,
+                user.Id, SecurityElement.Escape(user.Nickname), user.Premium ? 1 : 0, _port, live.Thread.Id));
+        }
+
+        /// <summary>watch.live.nicovideo.jp/api/ の呼び出しに答えます。</summary>
+        private Response liveApi(Request request, User user, string[] parts)
+        {
+            string name = parts[1];
+            string liveId = parts.Length > 2 ? parts[2] : request.Query["v"] ?? request.Query["video"] ?? request.Form["v"];
+            Broadcast live;
+            if (user == null)
+            {
+                return fail(name, "notlogin");
+            }
+            if (liveId == null || !_lives.TryGetValue(liveId, out live))
+            {
+                return fail(name, "notfound");
+            }
+            bool owner = live.Owner == user.Id;
+            switch (name)
+            {
+                case "heartbeat":
+                    return new Response(string.Format("<heartbeat status=\"ok\"><watchCount>{0}</watchCount><commentCount>{1}</commentCount><ticket>{2}</ticket></heartbeat>",
+                        live.Viewers.Count, live.Thread.Chats.Count, newKey()));
+                case "getpublishstatus":
+                    if (!owner)
+                    {
+                        return fail(name, "permission_denied");
+                    }
+                    return new Response(string.Format("<getpublishstatus status=\"ok\"><stream><id>{0}</id><token>{1}</token><exclude>0</exclude></stream></getpublishstatus>",
+                        live.Id, live.Token));
+                case "broadcast":
+                    if (!live.OnAir || request.Form["token"] != live.Token)
+                    {
+                        return new Response("status=error");
+                    }
+                    postOwnerComment(live, request.Form["mail"], request.Form["body"]);
+                    return new Response("status=ok");
+                case "configurengword":
+                    if (!owner)
+                    {
+                        return fail("response_ngword", "permission_denied");
+                    }
+                    return configureNgWord(live, request.Query["mode"], request.Query["type"], request.Query["source"]);
+                case "getsalelist":
+                    if (!owner)
+                    {
+                        return fail(name, "permission_denied");
+                    }
+                    return new Response(string.Format("<getsalelist status=\"ok\"><item><item>freeextend</item><code>{0}</code><num>1</num></item></getsalelist>", live.ExtendCode));
+                case "usepoint":
+                    if (!owner || request.Form["item"] != "freeextend" || request.Form["code"] != live.ExtendCode || request.Form["token"] != live.Token)
+                    {
+                        return fail(name, "permission_denied");
+                    }
+                    live.End += 30 * 60;
+                    live.ExtendCode = newKey();
+                    return new Response(string.Format("<usepoint status=\"ok\"><end_time>{0}</end_time></usepoint>", live.End));
+            }
+            return new Response(404, "<html><body>404 Not Found</body></html>");
+        }
+
+        private void postOwnerComment(Broadcast live, string mail, string text)
+        {
+            int vpos = (int)(Now() - live.Start) * 100;
+            live.Thread.Add(vpos, mail, live.Owner, 3, text);
+        }
+
+        private Response configureNgWord(Broadcast live, string mode, string type, string source)
+        {
+            type = (type ?? "").ToLowerInvariant();
+            if (mode == "add")
+            {
+                NgEntry entry = new NgEntry();
+                entry.Type = type;
+                entry.Source = source;
+                entry.RegisterTime = Now();
+                live.NgList.Add(entry);
+            }
+            else if (mode == "del")
+            {
+                live.NgList.RemoveAll(delegate(NgEntry e) { return e.Type == type && e.Source == source; });
+            }
+            StringBuilder sb = new StringBuilder("<response_ngword status=\"ok\">");
+            foreach (NgEntry e in live.NgList)
+            {
+                sb.Append(string.Format("<ngclient><type>{0}</type><source>{1}</source><register_time>{2}</register_time></ngclient>",
+                    e.Type, SecurityElement.Escape(e.Source), e.RegisterTime));
+            }
+            sb.Append("</response_ngword>");
+            return new Response(sb.ToString());
+        }
+    }
+}
