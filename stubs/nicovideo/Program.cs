@@ -1,7 +1,8 @@
 // Stand-in for the Niconico site (www, live, watch.live, secure and com .nicovideo.jp) that NicoApi
 // talks to, which can't be had here. It listens on the loopback port given on its command line as the
 // callers' proxy: plain http arrives in absolute form, https as CONNECT host:443, served over TLS with
-// nicovideo.pfx kept beside it. Its answers come from site.xml beside it and from what callers did
+// nicovideo.pfx kept beside it. The same port is the live comment server that getplayerstatus names,
+// speaking NUL-ended XML messages. Its answers come from site.xml beside it and from what callers did
 // since it started; see ../shared/nicovideo.md for the formats.
 using System;
 using System.Collections.Generic;
@@ -88,7 +89,14 @@ namespace NicoVideo
         /// <summary>一つの接続の要求に答えます。httpsHostはCONNECTで開いたTLSの接続先です。</summary>
         private static void serve(Stream stream, string httpsHost)
         {
-            string line = readLine(stream);
+            int first = stream.ReadByte();
+            if (first == '<')
+            {
+                //コメントサーバーへの接続
+                _site.ServeComments(stream);
+                return;
+            }
+            string line = first == -1 ? null : (char)first + readLine(stream);
             if (line == null)
             {
                 return;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Security;
 using System.Text;
 using System.Xml;
@@ -42,6 +43,7 @@ namespace NicoVideo
     {
         public string Id;
         public List<Chat> Chats = new List<Chat>();
+        public List<Stream> Listeners = new List<Stream>();
 
         /// <summary>コメントに番号を付けて加えます。</summary>
         public Chat Add(int vpos, string mail, string userId, int premium, string text)
@@ -56,6 +58,13 @@ namespace NicoVideo
             chat.Premium = premium;
             chat.Text = text;
             Chats.Add(chat);
+            foreach (Stream listener in Listeners.ToArray())
+            {
+                if (!Site.Send(listener, chat.ToXml()))
+                {
+                    Listeners.Remove(listener);
+                }
+            }
             return chat;
         }
     }
@@ -97,6 +106,8 @@ namespace NicoVideo
         private readonly Dictionary<string, List<string>> _communities = new Dictionary<string, List<string>>();
         private readonly Dictionary<string, Broadcast> _lives = new Dictionary<string, Broadcast>();
         private readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> _postKeys = new Dictionary<string, string>();
+        private readonly Dictionary<string, string> _waybackKeys = new Dictionary<string, string>();
 
         public static long Now()
         {
@@ -281,6 +292,10 @@ namespace NicoVideo
         private Response liveApi(Request request, User user, string[] parts)
         {
             string name = parts[1];
+            if (name == "getpostkey" || name == "getwaybackkey")
+            {
+                return threadKey(user, name, request.Query["thread"], request.Query["block_no"]);
+            }
             string liveId = parts.Length > 2 ? parts[2] : request.Query["v"] ?? request.Query["video"] ?? request.Form["v"];
             Broadcast live;
             if (user == null)
@@ -333,6 +348,168 @@ namespace NicoVideo
                     return new Response(string.Format("<usepoint status=\"ok\"><end_time>{0}</end_time></usepoint>", live.End));
             }
             return new Response(404, "<html><body>404 Not Found</body></html>");
+        }
+
+        /// <summary>コメント送信用のキーか、過去ログ用のキーを発行します。</summary>
+        private Response threadKey(User user, string name, string thread, string block)
+        {
+            if (user == null || findLive(thread) == null)
+            {
+                return new Response(name == "getpostkey" ? "postkey=" : "waybackkey=");
+            }
+            string key = newKey();
+            if (name == "getpostkey")
+            {
+                //同じユーザーが取り直すと前のキーは使えなくなる
+                _postKeys[string.Format("{0}/{1}/{2}", thread, block, user.Id)] = key;
+                return new Response("postkey=" + key);
+            }
+            _waybackKeys[key] = thread;
+            return new Response("waybackkey=" + key);
+        }
+
+        private Broadcast findLive(string thread)
+        {
+            foreach (Broadcast live in _lives.Values)
+            {
+                if (live.Thread.Id == thread && live.OnAir)
+                {
+                    return live;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>NUL文字で終わるメッセージを一つ送ります。</summary>
+        public static bool Send(Stream stream, string message)
+        {
+            try
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(message + "\0");
+                stream.Write(bytes, 0, bytes.Length);
+                return true;
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (ObjectDisposedException)
+            {
+                return false;
+            }
+        }
+
+        private static string receive(Stream stream)
+        {
+            List<byte> bytes = new List<byte>();
+            int b;
+            while ((b = stream.ReadByte()) > 0)
+            {
+                bytes.Add((byte)b);
+            }
+            if (b == -1)
+            {
+                return null;
+            }
+            return Encoding.UTF8.GetString(bytes.ToArray());
+        }
+
+        /// <summary>
+        /// コメントサーバーの接続に答えます。最初の '<' は読まれています。
+        /// </summary>
+        public void ServeComments(Stream stream)
+        {
+            string ticket = "0x" + newKey();
+            CommentThread joined = null;
+            string message = "<" + receive(stream);
+            try
+            {
+                while (message != null)
+                {
+                    XmlDocument doc = new XmlDocument();
+                    doc.LoadXml(message);
+                    XmlElement e = doc.DocumentElement;
+                    lock (_lock)
+                    {
+                        if (e.Name == "thread")
+                        {
+                            Broadcast live = findLive(e.GetAttribute("thread"));
+                            if (live == null)
+                            {
+                                Send(stream, string.Format("<thread resultcode=\"1\" thread=\"{0}\"/>", e.GetAttribute("thread")));
+                                return;
+                            }
+                            bool wayback = e.HasAttribute("waybackkey");
+                            if (wayback && (!_waybackKeys.ContainsKey(e.GetAttribute("waybackkey")) || _waybackKeys[e.GetAttribute("waybackkey")] != live.Thread.Id))
+                            {
+                                Send(stream, string.Format("<thread resultcode=\"1\" thread=\"{0}\"/>", live.Thread.Id));
+                                return;
+                            }
+                            sendThread(stream, live.Thread, ticket, int.Parse(e.GetAttribute("res_from")), wayback ? long.Parse(e.GetAttribute("when")) : long.MaxValue);
+                            if (wayback)
+                            {
+                                return;
+                            }
+                            joined = live.Thread;
+                            joined.Listeners.Add(stream);
+                        }
+                        else if (e.Name == "chat" && joined != null)
+                        {
+                            Send(stream, postComment(joined, e, ticket));
+                        }
+                    }
+                    message = receive(stream);
+                }
+            }
+            finally
+            {
+                lock (_lock)
+                {
+                    if (joined != null)
+                    {
+                        joined.Listeners.Remove(stream);
+                    }
+                }
+            }
+        }
+
+        /// <summary>スレッドの情報と、when以前の末尾(resFromが負)または指定番号からのコメントを送ります。</summary>
+        private static void sendThread(Stream stream, CommentThread thread, string ticket, int resFrom, long when)
+        {
+            string lastRes = thread.Chats.Count > 0 ? string.Format(" last_res=\"{0}\"", thread.Chats.Count) : "";
+            Send(stream, string.Format("<thread resultcode=\"0\" thread=\"{0}\"{1} ticket=\"{2}\" revision=\"1\" server_time=\"{3}\"/>",
+                thread.Id, lastRes, ticket, Now()));
+            List<Chat> chats = thread.Chats.FindAll(delegate(Chat c) { return c.Date <= when; });
+            int from = resFrom < 0 ? Math.Max(0, chats.Count + resFrom) : Math.Max(0, resFrom - 1);
+            for (int i = from; i < chats.Count; i++)
+            {
+                Send(stream, chats[i].ToXml());
+            }
+        }
+
+        /// <summary>視聴者のコメントを受け付け、結果を返します。</summary>
+        private string postComment(CommentThread thread, XmlElement e, string ticket)
+        {
+            string userId = e.GetAttribute("user_id");
+            int block = (thread.Chats.Count + 1) / 100;
+            string postKey;
+            int status = 0;
+            if (e.GetAttribute("ticket") != ticket)
+            {
+                status = 1;
+            }
+            else if (!_postKeys.TryGetValue(string.Format("{0}/{1}/{2}", thread.Id, block, userId), out postKey) || postKey != e.GetAttribute("postkey"))
+            {
+                status = 4;
+            }
+            if (status != 0)
+            {
+                return string.Format("<chat_result thread=\"{0}\" status=\"{1}\"/>", thread.Id, status);
+            }
+            string premium = e.GetAttribute("premium");
+            Chat chat = thread.Add(int.Parse(e.GetAttribute("vpos")), e.GetAttribute("mail").Trim(), userId,
+                premium == "1" || premium == "True" ? 1 : 0, e.InnerText);
+            return string.Format("<chat_result thread=\"{0}\" status=\"0\" no=\"{1}\"/>", thread.Id, chat.No);
         }
 
         private void postOwnerComment(Broadcast live, string mail, string text)

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using NicoApi;
+using Xunit;
+
+namespace Tests.NicoApi
+{
+    /// <summary>代わりのコメントサーバーにつないだ Live と、届いたものの記録です。</summary>
+    internal class Viewer : IDisposable
+    {
+        public Live Live = new Live();
+        public LiveInfo Info;
+        public List<Chat> Chats = new List<Chat>();
+        public List<ChatResult> Results = new List<ChatResult>();
+        public int LastRes = -1;
+
+        public Viewer(string mail, string password, int from)
+        {
+            Assert.True(Live.Login(mail, password));
+            Live.ConnectServer += delegate(object sender, ConnectServerEventArgs e) { LastRes = e.LastRes; };
+            Live.ReceiveChat += delegate(object sender, ChatReceiveEventArgs e) { lock (Chats) Chats.Add(e.Chat); };
+            Live.ReceiveChatResult += delegate(object sender, ChatResultReceiveEventArgs e) { lock (Results) Results.Add(e.ChatResult); };
+            Info = Live.GetLiveInfo("lv100");
+            Assert.True(Live.ReceiveChatAsync(Info, from));
+            WaitFor(delegate { return LastRes >= 0; });
+        }
+
+        public Chat Find(string text)
+        {
+            lock (Chats)
+            {
+                return Chats.Find(delegate(Chat c) { return c.Message == text; });
+            }
+        }
+
+        public Chat WaitForChat(string text)
+        {
+            WaitFor(delegate { return Find(text) != null; });
+            return Find(text);
+        }
+
+        public static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(done());
+        }
+
+        public void Dispose()
+        {
+            Live.Dispose();
+        }
+    }
+
+    [Collection("StandIn")]
+    public class CommentServerTests
+    {
+        private static Live caster()
+        {
+            Live live = new Live();
+            Assert.True(live.Login(StandIn.CasterMail, StandIn.CasterPassword));
+            live.SetPubInfo(live.GetPubInfo("lv100"));
+            return live;
+        }
+
+        [Fact]
+        public void WatchingGetsTheLastChatsAndEachNewOne()
+        {
+            Live owner = caster();
+            owner.PostOwnerComment("lv100", "一つ目", "");
+            owner.PostOwnerComment("lv100", "二つ目", "");
+            int count = owner.GetHeartBeat("lv100").CommentCount;
+            using (Viewer viewer = new Viewer(StandIn.ViewerMail, StandIn.ViewerPassword, -2))
+            {
+                Assert.Equal(count, viewer.LastRes);
+                Assert.Equal(count, viewer.WaitForChat("二つ目").No);
+                Assert.Equal(count - 1, viewer.WaitForChat("一つ目").No);
+
+                Assert.True(owner.PostOwnerComment("lv100", "放送主です", "red"));
+                Chat chat = viewer.WaitForChat("放送主です");
+                Assert.Equal(3, chat.Premium);
+                Assert.Equal("1001", chat.UserId);
+                Assert.Equal("red", chat.Mail);
+
+                Assert.True(viewer.Live.PostKeepAliveMessage());
+                viewer.Live.StopStream();
+                Assert.False(viewer.Live.PostKeepAliveMessage());
+                owner.PostOwnerComment("lv100", "止めた後", "");
+                Thread.Sleep(500);
+                Assert.Null(viewer.Find("止めた後"));
+            }
+        }
+
+        [Fact]
+        public void CommentsReachEveryClientWithTheirNumber()
+        {
+            using (Viewer viewer = new Viewer(StandIn.ViewerMail, StandIn.ViewerPassword, -1))
+            using (Viewer other = new Viewer(StandIn.GuestMail, StandIn.GuestPassword, -1))
+            {
+                viewer.Live.PostComment("こんにちは<&>", "184");
+                Chat chat = other.WaitForChat("こんにちは<&>");
+                Assert.Equal("1002", chat.UserId);
+                Assert.True(chat.Anonymity);
+                Viewer.WaitFor(delegate { return viewer.Results.Count == 1; });
+                Assert.Equal(0, viewer.Results[0].Status);
+                Assert.Equal(chat.No, viewer.Results[0].No);
+
+                viewer.Live.PostComment(new string('長', 61), "");
+                Thread.Sleep(300);
+                Assert.Single(viewer.Results);
+            }
+        }
+
+        [Fact]
+        public void StalePostKeyIsFetchedAgainAndTheCommentResent()
+        {
+            using (Viewer first = new Viewer(StandIn.ViewerMail, StandIn.ViewerPassword, -1))
+            using (Viewer second = new Viewer(StandIn.ViewerMail, StandIn.ViewerPassword, -1))
+            {
+                first.Live.PostComment("一回目", "");
+                Viewer.WaitFor(delegate { return first.Results.Count == 1; });
+                second.Live.PostComment("別の接続", "");
+                Viewer.WaitFor(delegate { return second.Results.Count == 1; });
+                first.WaitForChat("別の接続");
+
+                //二つ目の接続がキーを取り直したので、一つ目のキーは古い
+                first.Live.PostComment("二回目", "");
+                Viewer.WaitFor(delegate { return first.Results.Count == 2; });
+                Assert.Equal(0, first.Results[1].Status);
+                Assert.Equal(first.WaitForChat("二回目").No, first.Results[1].No);
+            }
+        }
+
+        [Fact]
+        public void PastLogHoldsTheChatsUpToWhen()
+        {
+            Live owner = caster();
+            using (Viewer viewer = new Viewer(StandIn.ViewerMail, StandIn.ViewerPassword, -1))
+            {
+                owner.PostOwnerComment("lv100", "古い一言", "");
+                owner.PostOwnerComment("lv100", "過去の一言", "");
+                DateTime when = viewer.WaitForChat("過去の一言").Date;
+                Thread.Sleep(1100);
+                owner.PostOwnerComment("lv100", "その後の一言", "");
+                viewer.WaitForChat("その後の一言");
+
+                Chat[] log = null;
+                viewer.Live.ReceiveLogChat += delegate(object sender, Live.ChatLogReceiveEventArgs e) { log = e.Chats; };
+                viewer.Live.ReceiveLog(when, -2);
+                Assert.Equal(2, log.Length);
+                Assert.Equal("古い一言", log[0].Message);
+                Assert.Equal("過去の一言", log[1].Message);
+            }
+        }
+    }
+}
