@@ -45,6 +45,14 @@ namespace NicoVideo
         public List<Chat> Chats = new List<Chat>();
         public List<Stream> Listeners = new List<Stream>();
 
+        /// <summary>when以前のコメントのうち、末尾から(resFromが負)または指定番号からのものを返します。</summary>
+        public List<Chat> From(int resFrom, long when)
+        {
+            List<Chat> chats = Chats.FindAll(delegate(Chat c) { return c.Date <= when; });
+            int from = resFrom < 0 ? Math.Max(0, chats.Count + resFrom) : Math.Max(0, Math.Min(chats.Count, resFrom - 1));
+            return chats.GetRange(from, chats.Count - from);
+        }
+
         /// <summary>コメントに番号を付けて加えます。</summary>
         public Chat Add(int vpos, string mail, string userId, int premium, string text)
         {
@@ -94,6 +102,36 @@ namespace NicoVideo
         public List<NgEntry> NgList = new List<NgEntry>();
     }
 
+    /// <summary>動画</summary>
+    internal class Video
+    {
+        public string Id;
+        public XmlElement Data;
+        public string Title;
+        public int Length;
+        public string Uploader;
+        public int Views;
+        public int Mylist;
+        public string Type;
+        public int Size;
+        public bool Deleted;
+        public string Community;
+        public CommentThread Thread;
+        public string Ticket;
+        public string ThreadKey;
+
+        /// <summary>動画ファイルの中身。大きさと番号から作ります。</summary>
+        public byte[] File()
+        {
+            byte[] bytes = new byte[Size];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                bytes[i] = (byte)(i * 31 + Id.Length);
+            }
+            return bytes;
+        }
+    }
+
     /// <summary>
     /// 代わりのサイトの中身です。site.xml の会員、コミュニティ、放送と、起動してからの操作から答えます。
     /// </summary>
@@ -106,6 +144,7 @@ namespace NicoVideo
         private readonly Dictionary<string, List<string>> _communities = new Dictionary<string, List<string>>();
         private readonly Dictionary<string, Broadcast> _lives = new Dictionary<string, Broadcast>();
         private readonly Dictionary<string, string> _sessions = new Dictionary<string, string>();
+        private readonly Dictionary<string, Video> _videos = new Dictionary<string, Video>();
         private readonly Dictionary<string, string> _postKeys = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _waybackKeys = new Dictionary<string, string>();
 
@@ -155,6 +194,30 @@ namespace NicoVideo
                 live.ExtendCode = newKey();
                 _lives[live.Id] = live;
             }
+            foreach (XmlElement e in doc.SelectNodes("site/video"))
+            {
+                Video video = new Video();
+                video.Id = e.GetAttribute("id");
+                video.Data = e;
+                video.Title = e.GetAttribute("title");
+                video.Length = int.Parse(e.GetAttribute("length"));
+                video.Uploader = e.GetAttribute("uploader");
+                video.Views = int.Parse(e.GetAttribute("views"));
+                video.Mylist = int.Parse(e.GetAttribute("mylist"));
+                video.Type = e.GetAttribute("type");
+                video.Size = int.Parse(e.GetAttribute("size"));
+                video.Deleted = e.GetAttribute("deleted") == "true";
+                video.Community = e.GetAttribute("community");
+                video.Thread = new CommentThread();
+                video.Thread.Id = e.GetAttribute("thread");
+                foreach (XmlElement chat in e.SelectNodes("chat"))
+                {
+                    video.Thread.Add(int.Parse(chat.GetAttribute("vpos")), chat.GetAttribute("mail"), chat.GetAttribute("user"), 0, chat.InnerText);
+                }
+                video.Ticket = newKey();
+                video.ThreadKey = newKey();
+                _videos[video.Id] = video;
+            }
         }
 
         private string newKey()
@@ -188,6 +251,18 @@ namespace NicoVideo
                 if (host == "www.nicovideo.jp" && parts.Length == 3 && parts[0] == "user" && parts[2] == "channel")
                 {
                     return userPage(parts[1]);
+                }
+                if (host == "www.nicovideo.jp" && (parts[0] == "api" || parts[0] == "watch"))
+                {
+                    return videoApi(request, user, parts);
+                }
+                if (host == "msg.nicovideo.jp" && request.Method == "POST")
+                {
+                    return videoComments(Encoding.UTF8.GetString(request.Body));
+                }
+                if (host == "smile-com.nicovideo.jp" && path == "/smile")
+                {
+                    return videoFile(request);
                 }
                 if (host == "com.nicovideo.jp" && parts.Length == 3 && parts[0] == "member")
                 {
@@ -473,17 +548,15 @@ namespace NicoVideo
             }
         }
 
-        /// <summary>スレッドの情報と、when以前の末尾(resFromが負)または指定番号からのコメントを送ります。</summary>
+        /// <summary>スレッドの情報と、when以前のコメントを送ります。</summary>
         private static void sendThread(Stream stream, CommentThread thread, string ticket, int resFrom, long when)
         {
             string lastRes = thread.Chats.Count > 0 ? string.Format(" last_res=\"{0}\"", thread.Chats.Count) : "";
             Send(stream, string.Format("<thread resultcode=\"0\" thread=\"{0}\"{1} ticket=\"{2}\" revision=\"1\" server_time=\"{3}\"/>",
                 thread.Id, lastRes, ticket, Now()));
-            List<Chat> chats = thread.Chats.FindAll(delegate(Chat c) { return c.Date <= when; });
-            int from = resFrom < 0 ? Math.Max(0, chats.Count + resFrom) : Math.Max(0, resFrom - 1);
-            for (int i = from; i < chats.Count; i++)
+            foreach (Chat chat in thread.From(resFrom, when))
             {
-                Send(stream, chats[i].ToXml());
+                Send(stream, chat.ToXml());
             }
         }
 
@@ -510,6 +583,160 @@ namespace NicoVideo
             Chat chat = thread.Add(int.Parse(e.GetAttribute("vpos")), e.GetAttribute("mail").Trim(), userId,
                 premium == "1" || premium == "True" ? 1 : 0, e.InnerText);
             return string.Format("<chat_result thread=\"{0}\" status=\"0\" no=\"{1}\"/>", thread.Id, chat.No);
+        }
+
+        /// <summary>www.nicovideo.jp の動画の呼び出しに答えます。</summary>
+        private Response videoApi(Request request, User user, string[] parts)
+        {
+            string name = parts[0] == "watch" ? "watch" : parts.Length > 1 ? parts[1] : "";
+            string videoId = parts.Length > 2 ? parts[2] : parts[0] == "watch" && parts.Length > 1 ? parts[1] : "";
+            Video video = null;
+            if (name == "getthreadkey" || name == "getpostkey")
+            {
+                video = findVideo(request.Query["thread"]);
+                if (video == null || user == null)
+                {
+                    return new Response("");
+                }
+                if (name == "getthreadkey")
+                {
+                    return new Response(video.Community == "" ? "" : string.Format("threadkey={0}&force_184=1", video.ThreadKey));
+                }
+                string key = newKey();
+                _postKeys[string.Format("{0}/{1}/{2}", video.Thread.Id, request.Query["block_no"], user.Id)] = key;
+                return new Response("postkey=" + key);
+            }
+            if (!_videos.TryGetValue(videoId, out video))
+            {
+                video = null;
+            }
+            switch (name)
+            {
+                case "getthumbinfo":
+                    if (video == null || video.Deleted)
+                    {
+                        return new Response(string.Format("<nicovideo_thumb_response status=\"fail\"><error><code>{0}</code></error></nicovideo_thumb_response>",
+                            video == null ? "NOT_FOUND" : "DELETED"));
+                    }
+                    StringBuilder tags = new StringBuilder();
+                    foreach (XmlNode tag in video.Data.SelectNodes("tag"))
+                    {
+                        tags.Append(string.Format("<tag>{0}</tag>", SecurityElement.Escape(tag.InnerText)));
+                    }
+                    List<Chat> chats = video.Thread.Chats;
+                    return new Response(string.Format("<nicovideo_thumb_response status=\"ok\"><thumb><video_id>{0}</video_id><title>{1}</title>"
+                        + "<description>{2}</description><thumbnail_url>http://tn-skr.smilevideo.jp/smile?i={3}</thumbnail_url><first_retrieve>{4}</first_retrieve>"
+                        + "<length>{5}:{6:00}</length><view_counter>{7}</view_counter><comment_num>{8}</comment_num><mylist_counter>{9}</mylist_counter>"
+                        + "<last_res_body>{10}</last_res_body><watch_url>http://www.nicovideo.jp/watch/{0}</watch_url><tags>{11}</tags></thumb></nicovideo_thumb_response>",
+                        video.Id, SecurityElement.Escape(video.Title), SecurityElement.Escape(video.Data.GetAttribute("description")), video.Id.Substring(2),
+                        video.Data.GetAttribute("first_retrieve"), video.Length / 60, video.Length % 60, video.Views, chats.Count, video.Mylist,
+                        chats.Count > 0 ? SecurityElement.Escape(chats[chats.Count - 1].Text) : "", tags));
+                case "getflv":
+                    if (user == null)
+                    {
+                        return new Response("closed=1");
+                    }
+                    if (video == null || video.Deleted)
+                    {
+                        return new Response("error=invalid_v1");
+                    }
+                    string url = string.Format("http://smile-com.nicovideo.jp/smile?{0}={1}.{2}{3}", video.Type, video.Id.Substring(2), video.Size,
+                        request.Query["eco"] == "1" ? "low" : "");
+                    return new Response(string.Format("thread_id={0}&l={1}&url={2}&link={3}&ms={4}&user_id={5}&is_premium={6}",
+                        video.Thread.Id, video.Length, Uri.EscapeDataString(url), Uri.EscapeDataString("http://www.smilevideo.jp/view/" + video.Id.Substring(2)),
+                        Uri.EscapeDataString("http://msg.nicovideo.jp/10/api/"), user.Id, user.Premium ? 1 : 0));
+                case "watch":
+                    if (video == null || video.Deleted)
+                    {
+                        return new Response(404, "<html><body>お探しの動画は見つかりません。</body></html>");
+                    }
+                    video.Views++;
+                    //動画ファイルはこのページを見たあとで取得できる
+                    Response page = new Response(string.Format("<html><head><title>{0}</title></head><body></body></html>", SecurityElement.Escape(video.Title)));
+                    page.SetCookies.Add(string.Format("nicohistory={0}; domain=.nicovideo.jp; path=/", video.Id));
+                    return page;
+            }
+            return new Response(404, "<html><body>404 Not Found</body></html>");
+        }
+
+        private Video findVideo(string thread)
+        {
+            foreach (Video video in _videos.Values)
+            {
+                if (video.Thread.Id == thread)
+                {
+                    return video;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>getflv の url にある動画ファイルを返します。動画ページを見た後でなければ断ります。</summary>
+        private Response videoFile(Request request)
+        {
+            string history;
+            foreach (Video video in _videos.Values)
+            {
+                string number = request.Query[video.Type];
+                if (number != null && number.StartsWith(video.Id.Substring(2) + ".")
+                    && request.Cookies.TryGetValue("nicohistory", out history) && history == video.Id)
+                {
+                    Response response = new Response("");
+                    response.ContentType = video.Type == "m" ? "video/mp4" : video.Type == "s" ? "application/x-shockwave-flash" : "video/x-flv";
+                    response.Body = video.File();
+                    return response;
+                }
+            }
+            return new Response(403, "<html><body>403 Forbidden</body></html>");
+        }
+
+        /// <summary>動画のコメントサーバー(HTTP)に答えます。</summary>
+        private Response videoComments(string body)
+        {
+            XmlDocument doc = new XmlDocument();
+            try
+            {
+                doc.LoadXml(body);
+            }
+            catch (XmlException)
+            {
+                return new Response("<packet><chat_result status=\"1\"/></packet>");
+            }
+            XmlElement e = doc.DocumentElement;
+            Video video = findVideo(e.GetAttribute("thread"));
+            if (video == null)
+            {
+                return new Response(string.Format("<packet><thread resultcode=\"1\" thread=\"{0}\"/></packet>", e.GetAttribute("thread")));
+            }
+            CommentThread thread = video.Thread;
+            if (e.Name == "chat")
+            {
+                string postKey;
+                bool accepted = e.GetAttribute("ticket") == video.Ticket
+                    && _postKeys.TryGetValue(string.Format("{0}/{1}/{2}", thread.Id, (thread.Chats.Count + 1) / 100, e.GetAttribute("user_id")), out postKey)
+                    && postKey == e.GetAttribute("postkey");
+                if (!accepted)
+                {
+                    return new Response(string.Format("<packet><chat_result thread=\"{0}\" status=\"1\"/></packet>", thread.Id));
+                }
+                Chat chat = thread.Add(int.Parse(e.GetAttribute("vpos")), e.GetAttribute("mail"), e.GetAttribute("user_id"),
+                    e.GetAttribute("premium") == "1" ? 1 : 0, e.InnerText);
+                return new Response(string.Format("<packet><chat_result thread=\"{0}\" status=\"0\" no=\"{1}\"/></packet>", thread.Id, chat.No));
+            }
+            if (video.Community != "" && e.GetAttribute("threadkey") != video.ThreadKey)
+            {
+                return new Response(string.Format("<packet><thread resultcode=\"11\" thread=\"{0}\"/></packet>", thread.Id));
+            }
+            StringBuilder sb = new StringBuilder("<packet>");
+            sb.Append(string.Format("<thread resultcode=\"0\" thread=\"{0}\" last_res=\"{1}\" ticket=\"{2}\" revision=\"1\" server_time=\"{3}\"/>",
+                thread.Id, thread.Chats.Count, video.Ticket, Now()));
+            sb.Append(string.Format("<view_counter video=\"{0}\" id=\"{1}\" mylist=\"{2}\"/>", video.Views, video.Id, video.Mylist));
+            foreach (Chat chat in thread.From(int.Parse(e.GetAttribute("res_from")), long.MaxValue))
+            {
+                sb.Append(chat.ToXml());
+            }
+            sb.Append("</packet>");
+            return new Response(sb.ToString());
         }
 
         private void postOwnerComment(Broadcast live, string mail, string text)
