@@ -9,7 +9,6 @@ namespace Microsoft.VisualBasic
     /// <summary>StrConv の変換の種類</summary>
     public enum VbStrConv
     {
-        None = 0,
         Uppercase = 1,
         Wide = 4,
         Narrow = 8

@@ -14,8 +14,10 @@ namespace Tests.JukeBox
         [Fact]
         public void GetMusicsWritesWideUpperCaseKeywords()
         {
-            using (JukeBoxFixture juke = new JukeBoxFixture())
+            using (JukeBoxFixture juke = new JukeBoxFixture(delegate(global::JukeBox.Properties.Settings s) { s.BaseMusicFolder = ""; }))
             {
+                //起動後に画面で曲フォルダを入力する
+                juke.Find<TextBox>("txtMusicFolder").Text = juke.MusicFolder;
                 juke.Window.GetMusics();
                 DataSet ds = new DataSet();
                 ds.ReadXml(Path.Combine(juke.Folder, "MusicInfoData.xml"));
@@ -26,12 +28,16 @@ namespace Tests.JukeBox
         }
 
         [Fact]
-        public void WordsMatchWhateverTheirWidthAndCase()
+        public void RequestPlaysTheSongAndPostsItsInfoWhateverTheWordsWidthAndCase()
         {
             using (JukeBoxFixture juke = new JukeBoxFixture())
             {
                 juke.Request("曲）ｎｉｇｈｔ&drive", "user1");
                 Assert.Equal(juke.Song("rock/night.mp3"), juke.Playing);
+                Assert.Equal(WMPLib.WMPPlayState.wmppsPlaying, juke.Window.mediaPlayer.playState);
+                Assert.Equal(new string[] {
+                    "「ｎｉｇｈｔ&drive」で1曲見つかりました",
+                    "タイトル:ＮＩＧＨＴ　ＤＲＩＶＥ　アルバム:ＲＯＡＤＳ　アーティスト:ＴＨＥ　ＢＡＮＤ" }, juke.Host.Messages.ToArray());
                 Assert.Equal("ＮＩＧＨＴ　ＤＲＩＶＥ：ＴＨＥ　ＢＡＮＤ　", File.ReadAllText(Path.Combine(juke.Folder, "MusicInfo.txt"), Encoding.GetEncoding("shift_jis")));
                 Assert.Equal("タイトル:ＮＩＧＨＴ　ＤＲＩＶＥ　アルバム:ＲＯＡＤＳ　アーティスト:ＴＨＥ　ＢＡＮＤ", juke.Find<TextBox>("txtMusicInfo").Text);
 
@@ -47,13 +53,27 @@ namespace Tests.JukeBox
         }
 
         [Fact]
-        public void RandomOrderPlaysOneOfTheHits()
+        public void RandomOrderDoesNotAlwaysStartAtTheFirstHit()
         {
             using (JukeBoxFixture juke = new JukeBoxFixture(delegate(global::JukeBox.Properties.Settings s) { s.RandamMusic = true; }))
             {
-                juke.Request("曲)the band", "user1");
-                Assert.Contains(juke.Playing, new string[] { juke.Song("rock/night.mp3"), juke.Song("rock/day.mp3") });
-                Assert.Equal(2, juke.Window.MusicLib.Length);
+                for (int i = 0; i < 8; i++)
+                {
+                    JukeBoxFixture.WriteSong(juke.Song(string.Format("mix/{0}.mp3", i)), "Song " + i, "Mix", "Mix", 1);
+                }
+                juke.Window.GetMusics();
+                juke.Find<TextBox>("txtReqTime").Text = "0";
+
+                //順番通りなら毎回先頭の曲になる
+                bool moved = false;
+                for (int i = 0; i < 10 && moved == false; i++)
+                {
+                    Thread.Sleep(50);
+                    juke.Comment("mix)", "user1");
+                    Assert.Equal(8, juke.Window.MusicLib.Length);
+                    moved = juke.Playing != juke.Window.MusicLib[0].Split('|')[3];
+                }
+                Assert.True(moved);
             }
         }
 

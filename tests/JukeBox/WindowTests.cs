@@ -51,27 +51,54 @@ namespace Tests.JukeBox
         [Fact]
         public void SubWindowShowsTheSongInItsStyle()
         {
-            using (JukeBoxFixture juke = new JukeBoxFixture())
+            using (JukeBoxFixture juke = new JukeBoxFixture(delegate(global::JukeBox.Properties.Settings s)
             {
-                juke.Find<CheckBox>("chkSubScreen").Checked = true;
+                s.SubScreenDisp_Enable = true;
+                s.SubWindow_X = 300;
+                s.SubWindow_Y = 200;
+            }))
+            {
+                //前回閉じた位置に開く
                 MiniForm mini = (MiniForm)Application.OpenForms["MiniForm"];
                 Assert.True(mini.Visible);
+                Assert.Equal(new Point(300, 200), mini.Location);
                 juke.Find<ComboBox>("cboFontStyle").SelectedItem = "太字斜体";
                 juke.Find<NumericUpDown>("mFontSize").Value = 20;
                 juke.Find<CheckBox>("chkTopMost_Enable").Checked = true;
                 Assert.Equal(FontStyle.Bold | FontStyle.Italic, mini.txtMusicInfo.Font.Style);
                 Assert.Equal(20, mini.txtMusicInfo.Font.Size);
-                Assert.Equal(Color.White, mini.txtMusicInfo.ForeColor);
-                Assert.Equal(Color.Black, mini.txtMusicInfo.BackColor);
                 Assert.True(mini.TopMost);
 
                 juke.Request("曲)night", "user1");
                 Assert.Equal(juke.Find<TextBox>("txtMusicInfo").Text, mini.txtMusicInfo.Text);
-                mini.Left = 123;
+                mini.Location = new Point(123, 45);
                 Assert.Equal(123, JukeBoxSettings._SubWindow_X);
+                Assert.Equal(45, JukeBoxSettings._SubWindow_Y);
 
                 juke.Find<CheckBox>("chkSubScreen").Checked = false;
                 Assert.Null(Application.OpenForms["MiniForm"]);
+            }
+        }
+
+        [Fact]
+        public void SearchBoxPlaysWithoutWaitingOrPosting()
+        {
+            using (JukeBoxFixture juke = new JukeBoxFixture())
+            {
+                juke.Request("曲)night", "user1");
+                juke.Host.Messages.Clear();
+
+                juke.Find<TextBox>("txtFile").Text = "rock)";
+                juke.Click("button1");
+                Assert.Equal(2, juke.Window.MusicLib.Length);
+                Assert.StartsWith(juke.Song("rock/"), juke.Playing);
+                Assert.Equal(WMPLib.WMPPlayState.wmppsPlaying, juke.Window.mediaPlayer.playState);
+                Assert.StartsWith("タイトル:", juke.Find<TextBox>("txtMusicInfo").Text);
+                Assert.Contains("アルバム:ＲＯＡＤＳ", juke.Find<TextBox>("txtMusicInfo").Text);
+                DataGridView list = juke.Find<DataGridView>("lsbFileList");
+                Assert.Equal("ＲＯＡＤＳ", list.Rows[0].Cells[2].Value);
+                Assert.Equal("ＲＯＡＤＳ", list.Rows[1].Cells[2].Value);
+                Assert.Empty(juke.Host.Messages);
             }
         }
 

@@ -1427,6 +1427,8 @@ namespace JukeBox
             mTextColor.BackColor = Properties.Settings.Default.text_color;
             _text_color = Properties.Settings.Default.text_color;
             _SubScreenDisp_Enable = Properties.Settings.Default.SubScreenDisp_Enable;
+            _SubWindow_X = Properties.Settings.Default.SubWindow_X;
+            _SubWindow_Y = Properties.Settings.Default.SubWindow_Y;
             chkSubScreen.Checked = Properties.Settings.Default.SubScreenDisp_Enable;
             cboFontStyle.SelectedItem = Properties.Settings.Default.FontStyle;
             _fontStyle = Properties.Settings.Default.FontStyle;
@@ -1434,9 +1436,6 @@ namespace JukeBox
             _TopMost_Enable = Properties.Settings.Default.TopMost_Enable;
             chkRandamMusic.Checked = Properties.Settings.Default.RandamMusic;
             _RandamMusic = Properties.Settings.Default.RandamMusic;
-
-            _SubWindow_X = Properties.Settings.Default.SubWindow_X;
-            _SubWindow_Y = Properties.Settings.Default.SubWindow_Y;
 
             _WinampKidou = Properties.Settings.Default.WinampKidou;
             chkWinampKidou.Checked = Properties.Settings.Default.WinampKidou;

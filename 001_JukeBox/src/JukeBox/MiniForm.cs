@@ -35,10 +35,11 @@ namespace JukeBox
         }
 
         /// <summary>
-        /// 移動した位置を設定に書き込みます。
+        /// 移動した位置を設定に書き込みます。表示前に置かれた位置は書きません。
         /// </summary>
         private void MiniForm_LocationChanged(object sender, EventArgs e)
         {
+            if (this.Visible == false) return;
             JukeBoxSettings._SubWindow_X = this.Left;
             JukeBoxSettings._SubWindow_Y = this.Top;
         }
