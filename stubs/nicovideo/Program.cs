@@ -3,7 +3,7 @@
 // callers' proxy: plain http arrives in absolute form, https as CONNECT host:443, served over TLS with
 // nicovideo.pfx kept beside it. The same port is the live comment server that getplayerstatus names,
 // speaking NUL-ended XML messages. Its answers come from site.xml beside it and from what callers did
-// since it started; see ../shared/nicovideo.md for the formats.
+// since it started.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,3 +1,7 @@
+// Stand-in for the Niconico site's data and answers: the users, communities, live broadcasts and
+// videos of site.xml, and the replies of its pages and APIs (login, user pages, getplayerstatus,
+// broadcaster comments, NG words, extensions, keys, the live and video comment servers, getflv,
+// watch pages, video files, getthumbinfo) built from them and from what callers did since it started.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -27,6 +27,10 @@ namespace Tests.NicoApi
             Assert.Equal("http://msg.nicovideo.jp/10/api/", info.MessageUrl);
             Assert.Equal('v', info.VideoType);
             Assert.False(info.IsEco);
+            Assert.False(info.IsPremium);
+            SmileVideo caster = new SmileVideo();
+            Assert.True(caster.Login(StandIn.CasterMail, StandIn.CasterPassword));
+            Assert.True(caster.GetVideoInfo("sm9").IsPremium);
             Assert.True(smile.GetVideoInfo("sm9", true).IsEco);
             Assert.Equal(ErrorType.NotFound, smile.GetVideoInfo("sm999").ErrorType);
             Assert.Equal(ErrorType.NotFound, smile.GetVideoInfo("watch").ErrorType);
@@ -65,11 +69,12 @@ namespace Tests.NicoApi
             int comments = watcher.Comment;
             Assert.Equal(comments, watcher.LastChat.No);
 
-            Assert.True(watcher.PostComment("メンバーです", "", 500));
+            Assert.True(watcher.PostComment("R&B <3", "", 500));
             watcher.Reload();
             Assert.Equal(comments + 1, watcher.Comment);
-            Assert.Equal("メンバーです", watcher.LastChat.Message);
+            Assert.Equal("R&B <3", watcher.LastChat.Message);
             Assert.Equal(500, watcher.LastChat.Vpos);
+            Assert.Equal(0, watcher.LastChat.Premium);
 
             watcher.Clear();
             Assert.False(watcher.CanWatch);

@@ -103,7 +103,7 @@ namespace NicoApi
 			//threadId, vpos, mail, ticket, userId, postkey, premium, message
 			string postData = string.Format(
 				"<chat thread=\"{0}\" vpos=\"{1}\" mail=\"{2}\" ticket=\"{3}\" user_id=\"{4}\" postkey=\"{5}\"{6}>{7}</chat>",
-				vi.ThreadId, vpos, mail, ticket, vi.UserId, postkey, premium, message);
+				vi.ThreadId, vpos, mail, ticket, vi.UserId, postkey, premium, vi.Sanitizing(message));
 			return sendPostData(postData, vi.MessageUrl);
 		}
 

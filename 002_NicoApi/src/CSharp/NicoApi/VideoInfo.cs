@@ -176,7 +176,7 @@ namespace NicoApi
 						break;
 
 					case "is_premium":				//動画ユーザーがプレミアムかどうか
-						this.isPremium = true;
+						this.isPremium = res[1] == "1";
 						break;
 
 					case "closed":					//ログインしていない
