@@ -57,23 +57,19 @@ namespace Tests.JukeBox
         {
             using (JukeBoxFixture juke = new JukeBoxFixture(delegate(global::JukeBox.Properties.Settings s) { s.RandamMusic = true; }))
             {
-                for (int i = 0; i < 8; i++)
-                {
-                    JukeBoxFixture.WriteSong(juke.Song(string.Format("mix/{0}.mp3", i)), "Song " + i, "Mix", "Mix", 1);
-                }
                 juke.Window.GetMusics();
                 juke.Find<TextBox>("txtReqTime").Text = "0";
 
-                //順番通りなら毎回先頭の曲になる
-                bool moved = false;
-                for (int i = 0; i < 10 && moved == false; i++)
+                //順番通りなら毎回1曲目になる。ランダムなら30回のうちに2曲目が先になる
+                bool second = false;
+                for (int i = 0; i < 30 && second == false; i++)
                 {
-                    Thread.Sleep(50);
-                    juke.Comment("mix)", "user1");
-                    Assert.Equal(8, juke.Window.MusicLib.Length);
-                    moved = juke.Playing != juke.Window.MusicLib[0].Split('|')[3];
+                    Thread.Sleep(20);
+                    juke.Comment("rock)", "user1");
+                    Assert.Equal(2, juke.Window.MusicLib.Length);
+                    second = juke.Playing == juke.Window.MusicLib[1].Split('|')[3];
                 }
-                Assert.True(moved);
+                Assert.True(second);
             }
         }
 

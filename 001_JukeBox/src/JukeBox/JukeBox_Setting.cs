@@ -3379,7 +3379,7 @@ namespace JukeBox
                 RndReset();
             }
 
-            int x = rand.Next(rand_min, rand_max); // 乱数生成
+            int x = rand.Next(rand_min, rand_max + 1); // 乱数生成
             int i = last_num;
             for (int j = rand_min; j <= rand_max; )
             {
