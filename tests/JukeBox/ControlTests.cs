@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using JukeBox;
+using NicoApi;
 using WMPLib;
 using Xunit;
 
@@ -48,6 +49,11 @@ namespace Tests.JukeBox
         {
             using (JukeBoxFixture juke = new JukeBoxFixture())
             {
+                //曲を探す前に押しても何もしない
+                juke.Click("btnTsugi");
+                juke.Click("btnMae");
+                Assert.Equal("", juke.Playing);
+
                 juke.Request("rock)", "user1");
                 string first = juke.Playing;
                 juke.Click("btnTsugi");
@@ -112,6 +118,12 @@ namespace Tests.JukeBox
                 mode.SelectedIndex = 4;
                 juke.Comment("sm12", "user1");
                 Assert.Equal("/swapandplaysound sm12", juke.LastMessage);
+
+                //動画の紹介(smile:)は放送主のコメントだけを運営コメントにする
+                juke.Comment("smile:\"/disconnect", "user1");
+                Assert.Equal("/swapandplaysound sm12", juke.LastMessage);
+                juke.Plugin.OnComment(new Chat(false, 3, DateTime.Now, "", "/play smile:sm9 main \"テスト動画\"", 2, "0", "owner", 0));
+                Assert.StartsWith("テスト動画", juke.LastMessage);
             }
         }
 
@@ -132,6 +144,16 @@ namespace Tests.JukeBox
                 Assert.NotEqual(first, juke.Playing);
                 Assert.Equal(posted + 1, juke.Host.Messages.Count);
                 Assert.StartsWith("タイトル:", juke.LastMessage);
+
+                //リクエストの後でランダム再生にしても、曲が終われば次を流す
+                juke.Find<CheckBox>("chkRandamMusic").Checked = true;
+                end = DateTime.Now.AddSeconds(15);
+                while (juke.Host.Messages.Count == posted + 1 && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+                Assert.Equal(posted + 2, juke.Host.Messages.Count);
             }
         }
 

@@ -24,6 +24,25 @@ namespace Tests.JukeBox
                 DataRow[] rows = ds.Tables[0].Select("フォルダ = '" + juke.Song("anime/sora.mp3") + "'");
                 Assert.Equal("空の歌|ミク|ＢＬＵＥ", rows[0]["キーワード"]);
                 Assert.Equal(3, ds.Tables[0].Rows.Count);
+
+                //曲を足して「曲DB作成」で作り直すと、読み込み済みのDBも新しくなる
+                juke.Find<TextBox>("txtReqTime").Text = "0";
+                juke.Comment("曲)空の歌", "user1");
+                JukeBoxFixture.WriteSong(juke.Song("new/star.mp3"), "Star Song", "Nova", "Sky", 3);
+                System.Windows.Forms.Timer yes = new System.Windows.Forms.Timer();
+                yes.Interval = 100;
+                yes.Tick += delegate
+                {
+                    for (int i = Application.OpenForms.Count - 1; i >= 0; i--)
+                    {
+                        if (Application.OpenForms[i].Modal) Application.OpenForms[i].DialogResult = DialogResult.Yes;
+                    }
+                };
+                yes.Start();
+                juke.Click("btnDBMake");
+                yes.Dispose();
+                juke.Comment("曲)star", "user1");
+                Assert.Equal(juke.Song("new/star.mp3"), juke.Playing);
             }
         }
 
@@ -107,6 +126,13 @@ namespace Tests.JukeBox
                 juke.Find<TextBox>("txtReqTime").Text = "5";
                 juke.Comment("曲)light", "user2");
                 Assert.Equal("リクエストを受け付けます", juke.LastMessage);
+
+                //断った184のリクエストは、流れている曲の一覧を変えない
+                juke.Find<TextBox>("txtReqTime").Text = "0";
+                Thread.Sleep(50);
+                juke.Comment("rock)", "a1b2c3d4e5f6g7h8");
+                Assert.Equal("184ではリクエストできません", juke.LastMessage);
+                Assert.Single(juke.Window.MusicLib);
             }
         }
 

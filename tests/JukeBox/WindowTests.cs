@@ -71,6 +71,11 @@ namespace Tests.JukeBox
 
                 juke.Request("曲)night", "user1");
                 Assert.Equal(juke.Find<TextBox>("txtMusicInfo").Text, mini.txtMusicInfo.Text);
+
+                //設定画面を閉じても隠れるだけで、曲もサブウインドウもそのまま
+                juke.Window.Close();
+                Assert.Equal(WMPLib.WMPPlayState.wmppsPlaying, juke.Window.mediaPlayer.playState);
+                Assert.Same(mini, Application.OpenForms["MiniForm"]);
                 mini.Location = new Point(123, 45);
                 Assert.Equal(123, JukeBoxSettings._SubWindow_X);
                 Assert.Equal(45, JukeBoxSettings._SubWindow_Y);
@@ -123,8 +128,13 @@ namespace Tests.JukeBox
                 Assert.True(juke.Window.Visible);
 
                 global::JukeBox.Properties.Settings.Default.Reload();
+                //フォントは保存した名前で選ぶ。番号はフォントが変わると別のものを指す
+                ComboBox font = juke.Find<ComboBox>("cboFont");
+                global::JukeBox.Properties.Settings.Default.fontName = (string)font.Items[font.Items.Count - 1];
+                global::JukeBox.Properties.Settings.Default.fontIndex = font.Items.Count;
                 using (JukeBoxSettings next = new JukeBoxSettings(juke.Host))
                 {
+                    Assert.Equal(font.Items[font.Items.Count - 1], ((ComboBox)next.Controls.Find("cboFont", true)[0]).SelectedItem);
                     Assert.Equal(juke.Song("rock"), next.Controls.Find("txtMusicFolder", true)[0].Text);
                     Assert.Equal("/opt/winamp/winamp.exe", next.Controls.Find("txtWinamp_EXE", true)[0].Text);
                     Assert.Equal("{0}曲あります", next._HitMessage);

@@ -36,7 +36,7 @@ namespace JukeBox
         {
             if (_settings != null)
             {
-                _settings.MusicSerch(chat.Message, chat.UserId, false);
+                _settings.MusicSerch(chat.Message, chat.UserId, false, chat.IsCaster);
             }
         }
     }

@@ -1418,8 +1418,9 @@ namespace JukeBox
 
             cboFont.SelectedItem = Properties.Settings.Default.fontName;
             _fontName = Properties.Settings.Default.fontName;
-            cboFont.SelectedIndex = Properties.Settings.Default.fontIndex;
-            _fontIndex=Properties.Settings.Default.fontIndex;
+            if (cboFont.SelectedIndex < 0 && Properties.Settings.Default.fontIndex < cboFont.Items.Count)
+                cboFont.SelectedIndex = Properties.Settings.Default.fontIndex;
+            _fontIndex = cboFont.SelectedIndex;
             mFontSize.Value = Properties.Settings.Default.fontSize;
             _fontSize = Properties.Settings.Default.fontSize;
             mBackColor.BackColor = Properties.Settings.Default.back_color;
@@ -1533,6 +1534,12 @@ namespace JukeBox
         /// </summary>
         private void JukeBoxSettings_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                this.Hide();
+                return;
+            }
             if (_MusicDs != null)
             {
                 _MusicDs.Dispose();
@@ -1549,15 +1556,7 @@ namespace JukeBox
                 mediaPlayer.close();
             }
             
-            if (e.CloseReason == CloseReason.UserClosing)
-            {
-                e.Cancel = true;
-                this.Hide();
-            }
-            else
-            {
-                saveSettings(txtMusicFolder.Text.Trim(), tbrVolume.Value);
-            }
+            saveSettings(txtMusicFolder.Text.Trim(), tbrVolume.Value);
         }
 
         /// <summary>
@@ -1569,7 +1568,7 @@ namespace JukeBox
             txtMusicInfo.Text = "";
             txtMusicInfo.Refresh();
 
-            MusicSerch(txtFile.Text.Trim(), "", true);
+            MusicSerch(txtFile.Text.Trim(), "", true, true);
             if (MusicLib == null || MusicLib.Length < 1) return;
 
             string info = MakeDispInfo(MusicLib[_musicPosition]);
@@ -1791,7 +1790,7 @@ namespace JukeBox
         /// </summary>
         private void btnMae_Click(object sender, EventArgs e)
         {
-            if (MusicLib.Length > 1)
+            if (MusicLib != null && MusicLib.Length > 1)
             {
                 _musicPosition--;
 
@@ -1833,7 +1832,7 @@ namespace JukeBox
         /// </summary>
         private void btnTsugi_Click(object sender, EventArgs e)
         {
-            if (MusicLib.Length > 1)
+            if (MusicLib != null && MusicLib.Length > 1)
             {
                 _musicPosition++;
 
@@ -1893,6 +1892,7 @@ namespace JukeBox
                 if (System.IO.File.Exists("MusicInfoData.xml")==true)
                 {
                     ds.ReadXml("MusicInfoData.xml");
+                    _MusicDs = ds;
                 }
 
                 txtMusicInfo.Text = "＊＊ 曲データベース作成を完了しました！！　＊＊";
@@ -2145,7 +2145,8 @@ namespace JukeBox
         /// 曲を検索し検索できた曲数を出力(デバッグ用)
         /// ニコ動コメントより呼び出し
         /// </summary>
-        public void MusicSerch(string message, string userId, Boolean debug)
+        /// <param name="caster">放送主のコメントかどうか</param>
+        public void MusicSerch(string message, string userId, Boolean debug, Boolean caster)
         {
             try
             {
@@ -2380,6 +2381,22 @@ namespace JukeBox
 
                         if (Newtimes > ElapsTime + _Reqesttime*1000 || debug == true)
                         {
+                            if (_IyayoUser == true && userId.Length > 12)
+                            {
+                                try
+                                {
+                                    if (_host.CanPostMessage == true)
+                                    {
+                                        _host.PostOwnerMessage(_IyayoMessage, "184");
+                                    }
+
+                                }
+                                catch
+                                {
+                                }
+                                return;
+                            }
+
                             _userID = userId;
                             bool group_serch = false;
 
@@ -2456,29 +2473,13 @@ namespace JukeBox
 
                                 if (MusicLib.Length > 0 && hit_flg == true)
                                 {
-                                    if (_IyayoUser == true && userId.Length > 12)
-                                    {
-                                        try
-                                        {
-                                            if (_host.CanPostMessage == true)
-                                            {
-                                                _host.PostOwnerMessage(_IyayoMessage, "184");
-                                            }
-
-                                        }
-                                        catch
-                                        {
-                                        }
-                                        return;
-                                    }
-
                                     ElapsTime = System.Environment.TickCount;
                                     string msg = "";
 
+                                    UniqueRandom(0, MusicLib.Length - 1);
+
                                     if (_RandamMusic == true)
                                     {
-                                        UniqueRandom(0, MusicLib.Length - 1);
-
                                         _musicPosition = urand();
                                     }
                                     else
@@ -2689,8 +2690,8 @@ namespace JukeBox
                     }
                 }
 
-                //ニコミュ
-                if (message.Contains("smile:") == true)
+                //ニコミュ(放送主のコメントのみ)
+                if (caster == true && message.Contains("smile:") == true)
                 {
                     try
                     {
@@ -2717,7 +2718,7 @@ namespace JukeBox
                 }
 
                 //ニコ動
-                if (message.Contains("http") == true || message.Substring(0, 2) == "sm" || message.Substring(0, 2) == "nm" || message.Substring(0, 2) == "lv")
+                if (message.Contains("http") == true || Regex.IsMatch(message, "^(sm|nm|lv)[0-9]+$"))
                 {
                     if (_PlayMode == 2) return;
 
@@ -2790,7 +2791,7 @@ namespace JukeBox
 
                 foreach (string p in strArray2)
                 {
-                    string extension = p.Substring(p.Length - 3, 3);
+                    string extension = p.Substring(p.LastIndexOf('.') + 1);
 
                     string[] strArray = p.Replace("." + extension, "").Replace("*", "").Split('&');
 
