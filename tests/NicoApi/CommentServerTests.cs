@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using NicoApi;
 using Xunit;
@@ -132,6 +136,117 @@ namespace Tests.NicoApi
                 Assert.Equal(0, first.Results[1].Status);
                 Assert.Equal(first.WaitForChat("二回目").No, first.Results[1].No);
             }
+        }
+
+        /// <summary>テストが答えるコメントサーバーの放送情報です。スレッドとユーザーは代わりのサイトのものです。</summary>
+        private static LiveInfo ownServer(TcpListener listener)
+        {
+            LiveInfo info = new LiveInfo();
+            Assert.True(info.TryParse(string.Format("<getplayerstatus status=\"ok\" time=\"1\"><stream><id>lv100</id><start_time>1</start_time></stream>"
+                + "<user><user_id>1002</user_id><nickname>a</nickname><is_premium>0</is_premium></user>"
+                + "<ms><addr>127.0.0.1</addr><port>{0}</port><thread>1000100</thread></ms></getplayerstatus>", ((IPEndPoint)listener.LocalEndpoint).Port)));
+            return info;
+        }
+
+        private static void send(Stream stream, string xml)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(xml + "\0");
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        private static string receive(Stream stream)
+        {
+            List<byte> bytes = new List<byte>();
+            for (int b = stream.ReadByte(); b > 0; b = stream.ReadByte())
+            {
+                bytes.Add((byte)b);
+            }
+            return Encoding.UTF8.GetString(bytes.ToArray());
+        }
+
+        [Fact]
+        public void UnsentCommentsDroppedAndRefusedConnectionsLeaveTheClientReady()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            LiveInfo info = ownServer(listener);
+            Live live = new Live();
+            Assert.True(live.Login(StandIn.ViewerMail, StandIn.ViewerPassword));
+            List<ChatResult> results = new List<ChatResult>();
+            int lastRes = -1, errors = 0;
+            live.ConnectServer += delegate(object sender, ConnectServerEventArgs e) { lastRes = e.LastRes; };
+            live.ReceiveChatResult += delegate(object sender, ChatResultReceiveEventArgs e) { lock (results) results.Add(e.ChatResult); };
+            live.ConnectionError += delegate { Interlocked.Increment(ref errors); };
+            Assert.True(live.ReceiveChatAsync(info, -1));
+            using (TcpClient server = listener.AcceptTcpClient())
+            {
+                NetworkStream stream = server.GetStream();
+                Assert.StartsWith("<thread thread=\"1000100\"", receive(stream));
+                //チケットが届く前のコメントは送られず、結果も待たない
+                live.PostComment("届かない", "");
+                send(stream, "<thread resultcode=\"0\" thread=\"1000100\" last_res=\"3\" ticket=\"t1\"/>");
+                Viewer.WaitFor(delegate { return lastRes == 3; });
+                live.PostComment("届く", "");
+                Assert.EndsWith(">届く</chat>", receive(stream));
+                send(stream, "<chat_result thread=\"1000100\" status=\"0\" no=\"4\"/>");
+                Viewer.WaitFor(delegate { return results.Count == 1; });
+                Assert.Equal("届く", results[0].Comment);
+                Assert.Equal(4, results[0].No);
+            }
+
+            //サーバーが接続を閉じたら(放送終了など)エラーを知らせて止まる
+            Viewer.WaitFor(delegate { return errors == 1; });
+            //つながらないサーバーには失敗を返し、また受信を始められる
+            listener.Stop();
+            Assert.False(live.ReceiveChatAsync(info, -1));
+            Assert.Equal(2, errors);
+            TcpListener next = new TcpListener(IPAddress.Loopback, 0);
+            next.Start();
+            Assert.True(live.ReceiveChatAsync(ownServer(next), -1));
+            live.Dispose();
+            next.Stop();
+        }
+
+        [Fact]
+        public void PastLogCanBeAskedAgainAfterAStop()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            LiveInfo info = ownServer(listener);
+            Live live = new Live();
+            Assert.True(live.Login(StandIn.ViewerMail, StandIn.ViewerPassword));
+            Chat[] log = null;
+            live.ReceiveLogChat += delegate(object sender, Live.ChatLogReceiveEventArgs e) { log = e.Chats; };
+
+            //過去ログの取得中に受信を止める
+            Assert.True(live.ReceiveChatAsync(info, -1));
+            TcpClient first = listener.AcceptTcpClient();
+            Thread loading = new Thread(delegate() { live.ReceiveLog(DateTime.Now, -10); });
+            loading.Start();
+            using (TcpClient logConnection = listener.AcceptTcpClient())
+            {
+                live.StopStream();
+            }
+            Assert.True(loading.Join(10000));
+            Assert.Null(log);
+            first.Close();
+
+            //また受信を始めれば過去ログを取れる
+            Assert.True(live.ReceiveChatAsync(info, -1));
+            TcpClient second = listener.AcceptTcpClient();
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                using (TcpClient logConnection = listener.AcceptTcpClient())
+                {
+                    Assert.Contains("waybackkey=", receive(logConnection.GetStream()));
+                    send(logConnection.GetStream(), "<thread resultcode=\"0\" thread=\"1000100\" last_res=\"0\"/>");
+                }
+            });
+            live.ReceiveLog(DateTime.Now, -10);
+            Assert.Empty(log);
+            live.Dispose();
+            second.Close();
+            listener.Stop();
         }
 
         [Fact]

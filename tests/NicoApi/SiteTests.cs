@@ -1,5 +1,7 @@
 using System;
 using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Text.RegularExpressions;
 using NicoApi;
 using Xunit;
@@ -134,6 +136,31 @@ namespace Tests.NicoApi
             Assert.True(caster.FreeExtend("lv100", code));
             Assert.Equal(before + 1800, endTime(caster));
             Assert.False(caster.FreeExtend("lv100", code));
+
+            //応答なしに切られて一覧が取れなくてもnull
+            TcpListener closing = new TcpListener(IPAddress.Loopback, 0);
+            closing.Start();
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                try
+                {
+                    while (true) closing.AcceptTcpClient().Close();
+                }
+                catch (SocketException)
+                {
+                }
+            });
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)closing.LocalEndpoint).Port);
+            try
+            {
+                Assert.Null(caster.GetFreeExtendCode("lv100"));
+            }
+            finally
+            {
+                WebRequest.DefaultWebProxy = proxy;
+                closing.Stop();
+            }
         }
 
         private static long endTime(Live live)

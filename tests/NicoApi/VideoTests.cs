@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Threading;
 using NicoApi;
 using Xunit;
@@ -55,6 +56,7 @@ namespace Tests.NicoApi
             Assert.Equal("1002", chats[0].UserId);
             Assert.Equal("いいね", chats[1].Message);
             Assert.True(chats[1].Anonymity);
+            Assert.Null(smile.GetChats("sm999", 1));
         }
 
         [Fact]
@@ -113,6 +115,17 @@ namespace Tests.NicoApi
                 Assert.True(done.WaitOne(10000));
                 Assert.Null(end.FileName);
                 Assert.False(end.Complete);
+
+                //動画ページにも動画ファイルにも届かなければ終わり、次のダウンロードを妨げない
+                VideoInfo missing = new VideoInfo();
+                missing.SetVideoID("sm999");
+                Assert.True(missing.TryParse("thread_id=1&url=http%3A%2F%2Fsmile-com.nicovideo.jp%2Fsmile%3Fm%3D10.1000&ms=x&link=x&user_id=1"));
+                Assert.Throws<WebException>(delegate { smile.DownloadVideoAsync(missing, Path.Combine(folder, "missing")); });
+                missing.SetVideoID("sm9");
+                done.Reset();
+                Assert.True(smile.DownloadVideoAsync(missing, Path.Combine(folder, "forbidden")));
+                Assert.True(done.WaitOne(10000));
+                Assert.Null(end.FileName);
                 string[] files = Directory.GetFiles(folder);
                 Array.Sort(files);
                 Assert.Equal(new string[] { saved, Path.Combine(folder, "so11.mp4") }, files);

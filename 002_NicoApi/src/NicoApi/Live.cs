@@ -427,7 +427,7 @@ namespace NicoApi
 				doc.LoadXml(result);
 				return doc;
 			}
-			catch (XmlException)
+			catch (Exception)
 			{
 				return null;
 			}
@@ -574,11 +574,18 @@ namespace NicoApi
 							callback =
 								delegate(IAsyncResult ar)
 								{
-									if (!timeouted)
+									try
 									{
-										waitHandler.Set();
-										TcpClient tmpClient = (TcpClient)ar.AsyncState;
-										tmpClient.EndConnect(ar);
+										if (!timeouted)
+										{
+											waitHandler.Set();
+											TcpClient tmpClient = (TcpClient)ar.AsyncState;
+											tmpClient.EndConnect(ar);
+										}
+									}
+									catch
+									{
+										//取得をやめた後や、接続できなかったとき
 									}
 								};
 						}
@@ -684,13 +691,13 @@ namespace NicoApi
 				{
 					client.Close();
 				}
+				_loadLogs = false;
 			}
 
 			if (_asyncState != AsyncState.Running)
 			{//cancel
 				return;
 			}
-			_loadLogs = false;
 			OnReceiveLogChat(chats.ToArray());
 		}
 
@@ -841,14 +848,14 @@ namespace NicoApi
 			byte[] postDataBytes =
 						Encoding.UTF8.GetBytes(request);
 
-			_tcpClient = new TcpClient(liveInfo.MessageServerAddress
-																	, liveInfo.MessageServerPort);
-			_tcpClient.SendTimeout = 3000;
-			_networkStream = _tcpClient.GetStream();
-			
-			_buffer = new byte[_bufferSize];
 			try
 			{
+				_tcpClient = new TcpClient(liveInfo.MessageServerAddress
+																		, liveInfo.MessageServerPort);
+				_tcpClient.SendTimeout = 3000;
+				_networkStream = _tcpClient.GetStream();
+
+				_buffer = new byte[_bufferSize];
 				_networkStream.BeginWrite(postDataBytes, 0, postDataBytes.Length
 														, new AsyncCallback(WriteRequestCallBack), _networkStream);
 				_networkStream.BeginRead(_buffer, 0, _bufferSize
@@ -915,7 +922,6 @@ namespace NicoApi
 			ChatResult result = new ChatResult();
 			result.Comment = comment;
 			result.Command = command;
-			_sendingQueue.Enqueue(result);
 
 			comment = _liveInfo.Sanitizing(comment);
 			command = _liveInfo.Sanitizing(command);
@@ -933,6 +939,11 @@ namespace NicoApi
 				}
 				if (!string.IsNullOrEmpty(this._postkey))
 				{
+					//送ったコメントだけ結果を待つ
+					lock (_sendingQueue)
+					{
+						_sendingQueue.Enqueue(result);
+					}
 					this.sendComment(_networkStream, comment, command,
 																_ticket, _postkey, _liveInfo);
 				}
@@ -1088,7 +1099,12 @@ namespace NicoApi
 					&& _asyncState == AsyncState.Running)
 				{
 					int partLen = 0; //語句ごとの長さ（配列終端性のために必要）
-					int readLength = Math.Min(_networkStream.EndRead(ar) + _leftByte, _bufferSize);
+					int received = _networkStream.EndRead(ar);
+					if (received == 0)
+					{ //サーバーが接続を閉じた(放送終了など)
+						throw new IOException("コメントサーバーとの接続が切れました。");
+					}
+					int readLength = Math.Min(received + _leftByte, _bufferSize);
 
 					for (int i = 0; i < readLength; i++)
 					{
@@ -1125,19 +1141,22 @@ namespace NicoApi
 
 							if (tmp.StartsWith("<chat_result") && tmp.EndsWith("/>"))
 							{ //<chat_result thread="65567932" status="0" no="152"/>
-								if (_sendingQueue.Count > 0)
+								lock (_sendingQueue)
 								{
-									ChatResult result = _sendingQueue.Dequeue();
-									result.Parse(tmp);
-
-									if (result.Status == 4)
-									{ //ポストキーエラーなので取り直して再送信
-										_postkey = null;
-										this.PostComment(result.Comment, result.Command);
-									}
-									else
+									if (_sendingQueue.Count > 0)
 									{
-										this.OnReceiveChatResult(result);
+										ChatResult result = _sendingQueue.Dequeue();
+										result.Parse(tmp);
+
+										if (result.Status == 4)
+										{ //ポストキーエラーなので取り直して再送信
+											_postkey = null;
+											this.PostComment(result.Comment, result.Command);
+										}
+										else
+										{
+											this.OnReceiveChatResult(result);
+										}
 									}
 								}
 							}

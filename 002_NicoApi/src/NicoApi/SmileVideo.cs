@@ -103,7 +103,7 @@ namespace NicoApi
 			//threadId, vpos, mail, ticket, userId, postkey, premium, message
 			string postData = string.Format(
 				"<chat thread=\"{0}\" vpos=\"{1}\" mail=\"{2}\" ticket=\"{3}\" user_id=\"{4}\" postkey=\"{5}\"{6}>{7}</chat>",
-				vi.ThreadId, vpos, mail, ticket, vi.UserId, postkey, premium, vi.Sanitizing(message));
+				vi.ThreadId, vpos, vi.Sanitizing(mail), ticket, vi.UserId, postkey, premium, vi.Sanitizing(message));
 			return sendPostData(postData, vi.MessageUrl);
 		}
 
@@ -149,6 +149,10 @@ namespace NicoApi
 		public Chat[] GetChats(VideoInfo videoInfo, int from)
 		{
 			string commentXml = GetCommentXml(videoInfo, from);
+			if (commentXml == null)
+			{
+				return null;
+			}
 			XmlDocument msgDoc = new XmlDocument();
 			msgDoc.LoadXml(commentXml);
 
@@ -391,40 +395,55 @@ namespace NicoApi
 			aso.fileName = fileName;
 			aso.tempFileName = Path.Combine(Path.GetDirectoryName(fileName + aso.extention), "incomplete_" + Path.GetFileName(fileName + aso.extention));
 
-			accessSite(videoInfo.WatchUrl);
+			try
+			{
+				accessSite(videoInfo.WatchUrl);
 
-			//リクエストを作成
-			HttpWebRequest req = (HttpWebRequest)WebRequest.Create(videoInfo.VideoUrl);
-			req.Timeout = _timeout;
-			req.CookieContainer = _cookies;
-			aso.stateObject = req;
+				//リクエストを作成
+				HttpWebRequest req = (HttpWebRequest)WebRequest.Create(videoInfo.VideoUrl);
+				req.Timeout = _timeout;
+				req.CookieContainer = _cookies;
+				aso.stateObject = req;
 
-			//リクエストをサーバーへ送り、応答を受信する非同期処理を開始する
-			req.BeginGetResponse(new AsyncCallback(ResponseCallback), aso);
+				//リクエストをサーバーへ送り、応答を受信する非同期処理を開始する
+				req.BeginGetResponse(new AsyncCallback(ResponseCallback), aso);
+			}
+			catch
+			{
+				asyncState = AsyncState.Idle;
+				throw;
+			}
 			return true;
 		}
 
 		private void ResponseCallback(IAsyncResult ar)
 		{
 			AsyncStateObject aso = (AsyncStateObject)ar.AsyncState;
-			WebRequest req = (WebRequest)aso.stateObject;
-			WebResponse res = req.EndGetResponse(ar);
-			Stream resStream = res.GetResponseStream();
+			try
+			{
+				WebRequest req = (WebRequest)aso.stateObject;
+				WebResponse res = req.EndGetResponse(ar);
+				Stream resStream = res.GetResponseStream();
 
-			aso.stateObject = resStream;
-			aso.totalBytes = res.ContentLength;
+				aso.stateObject = resStream;
+				aso.totalBytes = res.ContentLength;
 
-			//出力先ファイル作成
-			aso.saveStream = new FileStream(aso.tempFileName, FileMode.Create);
-			aso.saveStream.SetLength(aso.totalBytes);
+				//出力先ファイル作成
+				aso.saveStream = new FileStream(aso.tempFileName, FileMode.Create);
+				aso.saveStream.SetLength(aso.totalBytes);
 
-			//バイトデータの受信場所を初期化する
-			aso.buffer = new byte[_bufferSize];
+				//バイトデータの受信場所を初期化する
+				aso.buffer = new byte[_bufferSize];
 
-			OnDownloadStart(aso.totalBytes);
+				OnDownloadStart(aso.totalBytes);
 
-			//レスポンスのストリームから非同期に読み取り、バッファに格納する
-			resStream.BeginRead(aso.buffer, 0, _bufferSize, new AsyncCallback(ReadCallback), aso);
+				//レスポンスのストリームから非同期に読み取り、バッファに格納する
+				resStream.BeginRead(aso.buffer, 0, _bufferSize, new AsyncCallback(ReadCallback), aso);
+			}
+			catch
+			{
+				abortDownload(aso);
+			}
 		}
 
 		private void ReadCallback(IAsyncResult ar)
@@ -433,7 +452,16 @@ namespace NicoApi
 			Stream resStream = (Stream)aso.stateObject;
 
 			//ストリームの非同期読み取り終了
-			int responseSize = resStream.EndRead(ar);
+			int responseSize;
+			try
+			{
+				responseSize = resStream.EndRead(ar);
+			}
+			catch
+			{
+				abortDownload(aso);
+				return;
+			}
 
 			//ダウンロードバイト数を更新する
 			aso.readBytes += responseSize;
@@ -490,6 +518,21 @@ namespace NicoApi
 			{
 				DownloadEnd(this, new DownloadEventArgs(readByte, totalByte, fileName));
 			}
+		}
+
+		/// <summary>
+		/// 失敗した非同期ダウンロードを閉じ、ファイル名なしで終了イベントを発生させます。
+		/// </summary>
+		private void abortDownload(AsyncStateObject aso)
+		{
+			if (aso.stateObject is Stream) { ((Stream)aso.stateObject).Close(); }
+			if (aso.saveStream != null)
+			{
+				aso.saveStream.Close();
+				File.Delete(aso.tempFileName);
+			}
+			asyncState = AsyncState.Idle;
+			OnDownloadEnd(aso.readBytes, aso.totalBytes, null);
 		}
 
 		public void CancelDownload()

@@ -48,7 +48,7 @@ namespace NicoApi
 			}
 			catch
 			{
-
+				_status = 5;
 			}
 
 		}
