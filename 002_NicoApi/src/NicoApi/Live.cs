@@ -1141,22 +1141,23 @@ namespace NicoApi
 
 							if (tmp.StartsWith("<chat_result") && tmp.EndsWith("/>"))
 							{ //<chat_result thread="65567932" status="0" no="152"/>
-								lock (_sendingQueue)
+								if (_sendingQueue.Count > 0)
 								{
-									if (_sendingQueue.Count > 0)
+									ChatResult result;
+									lock (_sendingQueue)
 									{
-										ChatResult result = _sendingQueue.Dequeue();
-										result.Parse(tmp);
+										result = _sendingQueue.Dequeue();
+									}
+									result.Parse(tmp);
 
-										if (result.Status == 4)
-										{ //ポストキーエラーなので取り直して再送信
-											_postkey = null;
-											this.PostComment(result.Comment, result.Command);
-										}
-										else
-										{
-											this.OnReceiveChatResult(result);
-										}
+									if (result.Status == 4)
+									{ //ポストキーエラーなので取り直して再送信
+										_postkey = null;
+										this.PostComment(result.Comment, result.Command);
+									}
+									else
+									{
+										this.OnReceiveChatResult(result);
 									}
 								}
 							}
