@@ -148,6 +148,13 @@ namespace Tests.NicoApi
             return info;
         }
 
+        private static TcpListener listen()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            return listener;
+        }
+
         private static void send(Stream stream, string xml)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(xml + "\0");
@@ -167,8 +174,7 @@ namespace Tests.NicoApi
         [Fact]
         public void UnsentCommentsDroppedAndRefusedConnectionsLeaveTheClientReady()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
+            TcpListener listener = listen();
             LiveInfo info = ownServer(listener);
             Live live = new Live();
             Assert.True(live.Login(StandIn.ViewerMail, StandIn.ViewerPassword));
@@ -200,8 +206,7 @@ namespace Tests.NicoApi
             listener.Stop();
             Assert.False(live.ReceiveChatAsync(info, -1));
             Assert.Equal(2, errors);
-            TcpListener next = new TcpListener(IPAddress.Loopback, 0);
-            next.Start();
+            TcpListener next = listen();
             Assert.True(live.ReceiveChatAsync(ownServer(next), -1));
             live.Dispose();
             next.Stop();
@@ -210,26 +215,27 @@ namespace Tests.NicoApi
         [Fact]
         public void PastLogCanBeAskedAgainAfterAStop()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
+            TcpListener listener = listen();
             LiveInfo info = ownServer(listener);
             Live live = new Live();
             Assert.True(live.Login(StandIn.ViewerMail, StandIn.ViewerPassword));
             Chat[] log = null;
+            bool stopped = false;
             live.ReceiveLogChat += delegate(object sender, Live.ChatLogReceiveEventArgs e) { log = e.Chats; };
+            live.ConnectionError += delegate { stopped = true; };
 
-            //過去ログの取得中に受信を止める
+            //過去ログの取得中に、サーバーが接続を閉じて受信が止まる
             Assert.True(live.ReceiveChatAsync(info, -1));
             TcpClient first = listener.AcceptTcpClient();
             Thread loading = new Thread(delegate() { live.ReceiveLog(DateTime.Now, -10); });
             loading.Start();
             using (TcpClient logConnection = listener.AcceptTcpClient())
             {
-                live.StopStream();
+                first.Close();
+                Viewer.WaitFor(delegate { return stopped; });
             }
             Assert.True(loading.Join(10000));
             Assert.Null(log);
-            first.Close();
 
             //また受信を始めれば過去ログを取れる
             Assert.True(live.ReceiveChatAsync(info, -1));

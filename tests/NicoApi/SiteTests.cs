@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using System.Text.RegularExpressions;
 using NicoApi;
 using Xunit;
@@ -137,21 +136,12 @@ namespace Tests.NicoApi
             Assert.Equal(before + 1800, endTime(caster));
             Assert.False(caster.FreeExtend("lv100", code));
 
-            //応答なしに切られて一覧が取れなくてもnull
-            TcpListener closing = new TcpListener(IPAddress.Loopback, 0);
-            closing.Start();
-            ThreadPool.QueueUserWorkItem(delegate
-            {
-                try
-                {
-                    while (true) closing.AcceptTcpClient().Close();
-                }
-                catch (SocketException)
-                {
-                }
-            });
+            //応答がなく一覧が取れなくてもnull
+            TcpListener silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
             IWebProxy proxy = WebRequest.DefaultWebProxy;
-            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)closing.LocalEndpoint).Port);
+            WebRequest.DefaultWebProxy = new WebProxy("127.0.0.1", ((IPEndPoint)silent.LocalEndpoint).Port);
+            caster.Timeout = 500;
             try
             {
                 Assert.Null(caster.GetFreeExtendCode("lv100"));
@@ -159,7 +149,7 @@ namespace Tests.NicoApi
             finally
             {
                 WebRequest.DefaultWebProxy = proxy;
-                closing.Stop();
+                silent.Stop();
             }
         }
 

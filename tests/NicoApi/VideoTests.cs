@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
 using System.Threading;
 using NicoApi;
 using Xunit;
@@ -116,14 +115,14 @@ namespace Tests.NicoApi
                 Assert.Null(end.FileName);
                 Assert.False(end.Complete);
 
-                //動画ページにも動画ファイルにも届かなければ終わり、次のダウンロードを妨げない
-                VideoInfo missing = new VideoInfo();
-                missing.SetVideoID("sm999");
-                Assert.True(missing.TryParse("thread_id=1&url=http%3A%2F%2Fsmile-com.nicovideo.jp%2Fsmile%3Fm%3D10.1000&ms=x&link=x&user_id=1"));
-                Assert.Throws<WebException>(delegate { smile.DownloadVideoAsync(missing, Path.Combine(folder, "missing")); });
-                missing.SetVideoID("sm9");
+                //要求を作れないか動画ファイルに届かなければ終わり、次のダウンロードを妨げない
+                VideoInfo broken = new VideoInfo();
+                broken.SetVideoID("sm9");
+                Assert.True(broken.TryParse("thread_id=1&url=nothing&ms=x&link=x&user_id=1"));
+                Assert.Throws<UriFormatException>(delegate { smile.DownloadVideoAsync(broken, Path.Combine(folder, "broken")); });
+                Assert.True(broken.TryParse("thread_id=1&url=http%3A%2F%2Fsmile-com.nicovideo.jp%2Fsmile%3Fm%3D10.1000&ms=x&link=x&user_id=1"));
                 done.Reset();
-                Assert.True(smile.DownloadVideoAsync(missing, Path.Combine(folder, "forbidden")));
+                Assert.True(smile.DownloadVideoAsync(broken, Path.Combine(folder, "forbidden")));
                 Assert.True(done.WaitOne(10000));
                 Assert.Null(end.FileName);
                 string[] files = Directory.GetFiles(folder);

@@ -440,8 +440,11 @@ namespace NicoApi
 				//レスポンスのストリームから非同期に読み取り、バッファに格納する
 				resStream.BeginRead(aso.buffer, 0, _bufferSize, new AsyncCallback(ReadCallback), aso);
 			}
-			catch
+			catch (Exception ex)
 			{
+				//エラーの応答も閉じる
+				WebException webException = ex as WebException;
+				if (webException != null && webException.Response != null) { webException.Response.Close(); }
 				abortDownload(aso);
 			}
 		}
