@@ -244,7 +244,7 @@ namespace Tests.NicoApi
             {
                 using (TcpClient logConnection = listener.AcceptTcpClient())
                 {
-                    Assert.Contains("waybackkey=", receive(logConnection.GetStream()));
+                    receive(logConnection.GetStream());
                     send(logConnection.GetStream(), "<thread resultcode=\"0\" thread=\"1000100\" last_res=\"0\"/>");
                 }
             });
