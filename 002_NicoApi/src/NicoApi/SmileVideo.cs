@@ -482,11 +482,7 @@ namespace NicoApi
 				else
 				{
 					//閉じる
-					resStream.Close();
-					aso.saveStream.Close();
-					asyncState = AsyncState.Idle;
-					File.Delete(aso.tempFileName);
-					OnDownloadEnd(aso.readBytes, aso.totalBytes, null);
+					abortDownload(aso);
 				}
 			}
 			else
@@ -524,7 +520,7 @@ namespace NicoApi
 		}
 
 		/// <summary>
-		/// 失敗した非同期ダウンロードを閉じ、ファイル名なしで終了イベントを発生させます。
+		/// 中止または失敗した非同期ダウンロードを閉じ、ファイル名なしで終了イベントを発生させます。
 		/// </summary>
 		private void abortDownload(AsyncStateObject aso)
 		{
