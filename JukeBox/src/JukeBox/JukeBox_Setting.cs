@@ -1578,7 +1578,7 @@ namespace JukeBox
 
             if (_Miniform != null && _SubScreenDisp_Enable==true)
             {
-                _Miniform.SetAddress(info);               
+                _Miniform.SetMusicInfo(info);               
             }
 
             MusicListView();
@@ -1600,18 +1600,18 @@ namespace JukeBox
             {
                 string[] ss = MusicLib[i].Split('|');
 
-                string[] Diicn = ss[3].Split(Path.DirectorySeparatorChar);
+                string[] pathParts = ss[3].Split(Path.DirectorySeparatorChar);
 
-                string disappearedTune = Diicn[Diicn.Length - 1];
+                string fileTitle = pathParts[pathParts.Length - 1];
                 //拡張子を省く
-                disappearedTune = disappearedTune.Substring(0, disappearedTune.Length - 4);
+                fileTitle = fileTitle.Substring(0, fileTitle.Length - 4);
 
                 lsbFileList.Rows.Insert(0, lsbFileList.Rows);
 
                 lsbFileList.Rows[0].Cells[0].Value = (i + 1).ToString("0000");
 
                 if (ss[0].Length < 1)
-                    lsbFileList.Rows[0].Cells[1].Value = disappearedTune;
+                    lsbFileList.Rows[0].Cells[1].Value = fileTitle;
                 else
                     lsbFileList.Rows[0].Cells[1].Value = ss[0];
 
@@ -1683,7 +1683,7 @@ namespace JukeBox
 
                 if (_Miniform != null && _SubScreenDisp_Enable == true)
                 {
-                    _Miniform.SetAddress(info);
+                    _Miniform.SetMusicInfo(info);
                 }
 
 
@@ -1809,7 +1809,7 @@ namespace JukeBox
 
                 if (_Miniform != null && _SubScreenDisp_Enable == true)
                 {
-                    _Miniform.SetAddress(info);
+                    _Miniform.SetMusicInfo(info);
                 }
 
                 WriteMusicList(_musicPosition);
@@ -1850,7 +1850,7 @@ namespace JukeBox
 
                 if (_Miniform != null && _SubScreenDisp_Enable == true)
                 {
-                    _Miniform.SetAddress(info);
+                    _Miniform.SetMusicInfo(info);
                 }
 
                 WriteMusicList(_musicPosition);
@@ -2162,12 +2162,12 @@ namespace JukeBox
                     _BackupComment = message;
 
                     StreamWriter file = new StreamWriter("MusicInfo.txt", false, Encoding.GetEncoding("shift_jis"));
-                    int line = message.IndexOf(")");
-                    int facepic = message.IndexOf("）");
+                    int halfParen = message.IndexOf(")");
+                    int fullParen = message.IndexOf("）");
                     int message_line = 0;
 
-                    if (line > -1) message_line = line;
-                    if (facepic > -1) message_line = facepic;
+                    if (halfParen > -1) message_line = halfParen;
+                    if (fullParen > -1) message_line = fullParen;
 
                     message = message.Substring(message_line + 1, message.Length - (message_line + 1));
                     file.Write(message + "　");
@@ -2259,7 +2259,7 @@ namespace JukeBox
 
                             if (_Miniform != null && _SubScreenDisp_Enable == true)
                             {
-                                _Miniform.SetAddress(info);
+                                _Miniform.SetMusicInfo(info);
                             }
 
                             if (_CommentTalk == true && debug == false)
@@ -2304,7 +2304,7 @@ namespace JukeBox
 
                                 if (_Miniform != null && _SubScreenDisp_Enable == true)
                                 {
-                                    _Miniform.SetAddress(info);
+                                    _Miniform.SetMusicInfo(info);
                                 }
 
                                 if (_CommentTalk == true && debug == false)
@@ -2352,7 +2352,7 @@ namespace JukeBox
 
                                 if (_Miniform != null && _SubScreenDisp_Enable == true)
                                 {
-                                    _Miniform.SetAddress(info);
+                                    _Miniform.SetMusicInfo(info);
                                 }
 
                                 if (_CommentTalk == true && debug == false)
@@ -2402,12 +2402,12 @@ namespace JukeBox
 
                             if (message.Contains("曲") == true)
                             {
-                                int line = message.IndexOf(")");
-                                int facepic = message.IndexOf("）");
+                                int halfParen = message.IndexOf(")");
+                                int fullParen = message.IndexOf("）");
                                 int message_line = 0;
 
-                                if (line > -1) message_line = line;
-                                if (facepic > -1) message_line = facepic;
+                                if (halfParen > -1) message_line = halfParen;
+                                if (fullParen > -1) message_line = fullParen;
 
                                 message = message.Substring(message_line + 1, message.Length - (message_line + 1));
                             }
@@ -2528,7 +2528,7 @@ namespace JukeBox
 
                                         if (_Miniform != null && _SubScreenDisp_Enable == true)
                                         {
-                                            _Miniform.SetAddress(info);
+                                            _Miniform.SetMusicInfo(info);
                                         }
 
                                         if (_CommentTalk == true && debug == false)
@@ -2787,16 +2787,16 @@ namespace JukeBox
             try
             {
                 //文字列の配列は、Splitメソッドを使って取得できる
-                string[] strArray2 = stPattern.Split('/');
+                string[] patterns = stPattern.Split('/');
 
-                foreach (string p in strArray2)
+                foreach (string p in patterns)
                 {
                     string extension = p.Substring(p.LastIndexOf('.') + 1);
 
-                    string[] strArray = p.Replace("." + extension, "").Replace("*", "").Split('&');
+                    string[] words = p.Replace("." + extension, "").Replace("*", "").Split('&');
 
                     //見つかった文字列を出力
-                    foreach (string s in strArray)
+                    foreach (string s in words)
                     {
                         string[] files = Directory.GetFiles(stRootPath, "*" + s.Trim() + "*." + extension, SearchOption.AllDirectories);
                         foreach (string file in files)
@@ -2868,11 +2868,11 @@ namespace JukeBox
                         
                     }
                     
-                    DataRow[] FileBoxDs = _MusicDs.Tables[0].Select(stPatterns);
+                    DataRow[] hitRows = _MusicDs.Tables[0].Select(stPatterns);
 
-                    if (FileBoxDs.Length > 0)
+                    if (hitRows.Length > 0)
                     {
-                        foreach (DataRow r in FileBoxDs)
+                        foreach (DataRow r in hitRows)
                         {
                             //拡張子で再生エンジン/プレーヤーを切り分ける
                             if (_SoundEngine == "Windows Media Player")
@@ -2894,7 +2894,7 @@ namespace JukeBox
                             }
                            
                         }
-                        FileBoxDs.Initialize();
+                        hitRows.Initialize();
                     }
 
                     if (stFilesPath.Count > 0)
@@ -3081,33 +3081,32 @@ namespace JukeBox
         /// <param name="musicFile"></param>
         public string GetMusicInfo(string musicFile)
         {
-            int PCDM = 0;
             string music = "";
 
             string[] file = musicFile.Split(Path.DirectorySeparatorChar);
             string fileName = file[file.Length - 1];
-            string folderPath = musicFile.Replace(fileName, "").Replace(fileName, "");
+            string folderPath = musicFile.Replace(fileName, "");
             Shell32.Shell Shell = new Shell32.Shell();
             Shell32.Folder Folder = Shell.NameSpace(folderPath);
             Shell32.FolderItem Infomation = Folder.ParseName(fileName);
 
             if (_Win7User == false)
             {
-                if (Folder.GetDetailsOf(Infomation, PCDM + 10).Length < 1)
+                if (Folder.GetDetailsOf(Infomation, 10).Length < 1)
                 {
                     music += "タイトル:" + fileName.Substring(0, fileName.IndexOf("."));
                 }
                 else
                 {
-                    music += "タイトル:" + Folder.GetDetailsOf(Infomation, PCDM + 10);
+                    music += "タイトル:" + Folder.GetDetailsOf(Infomation, 10);
                 }
-                if (Folder.GetDetailsOf(Infomation, PCDM + 17).Length > 0)
+                if (Folder.GetDetailsOf(Infomation, 17).Length > 0)
                 {
-                    music += "\u3000アルバム:" + Folder.GetDetailsOf(Infomation, PCDM + 17);
+                    music += "\u3000アルバム:" + Folder.GetDetailsOf(Infomation, 17);
                 }
-                if (Folder.GetDetailsOf(Infomation, PCDM + 9).Length > 0)
+                if (Folder.GetDetailsOf(Infomation, 9).Length > 0)
                 {
-                    music += "\u3000アーティスト名:" + Folder.GetDetailsOf(Infomation, PCDM + 9);
+                    music += "\u3000アーティスト名:" + Folder.GetDetailsOf(Infomation, 9);
                 }
             }
             else
@@ -3137,7 +3136,7 @@ namespace JukeBox
         {
             string[] file = musicFile.Split(Path.DirectorySeparatorChar);
             string fileName = file[file.Length - 1];
-            string folderPath = musicFile.Replace(fileName, "").Replace(fileName, "");
+            string folderPath = musicFile.Replace(fileName, "");
             Shell32.Shell Shell = new Shell32.Shell();
             string music = "";
             string artist = "";
@@ -3220,15 +3219,14 @@ namespace JukeBox
 
                             for (int p = 0; p < MusicLib.Length; p++)
                             {
-                                string writing = "";
-                                string j = GetMusicInfos(MusicLib[p]);
+                                string musicInfo = GetMusicInfos(MusicLib[p]);
 
-                                writing = Microsoft.VisualBasic.Strings.StrConv(j, Microsoft.VisualBasic.VbStrConv.Uppercase, 0);
-                                writing = Microsoft.VisualBasic.Strings.StrConv(writing, Microsoft.VisualBasic.VbStrConv.Wide, 0);
+                                string keyword = Microsoft.VisualBasic.Strings.StrConv(musicInfo, Microsoft.VisualBasic.VbStrConv.Uppercase, 0);
+                                keyword = Microsoft.VisualBasic.Strings.StrConv(keyword, Microsoft.VisualBasic.VbStrConv.Wide, 0);
 
                                 DataRow newRow = dt.NewRow();
 
-                                newRow["キーワード"] = writing.Replace("｜", "|");
+                                newRow["キーワード"] = keyword.Replace("｜", "|");
 
                                 newRow["フォルダ"] = MusicLib[p];
 

@@ -29,7 +29,7 @@ namespace JukeBox
         /// <summary>
         /// 曲情報を表示します。
         /// </summary>
-        public void SetAddress(string info)
+        public void SetMusicInfo(string info)
         {
             txtMusicInfo.Text = info;
         }
