@@ -563,32 +563,28 @@ namespace NicoApi
 				if (key != null)
 				{
 					bool timeouted = false;
-					AsyncCallback callback = null; 
 					using (ManualResetEvent waitHandler = new ManualResetEvent(false))
 					{
 						client = new TcpClient();
 						client.SendTimeout = 3000;
 						client.ReceiveTimeout = 3000;
-						if (callback == null)
-						{
-							callback =
-								delegate(IAsyncResult ar)
+						AsyncCallback callback =
+							delegate(IAsyncResult ar)
+							{
+								try
 								{
-									try
+									if (!timeouted)
 									{
-										if (!timeouted)
-										{
-											waitHandler.Set();
-											TcpClient tmpClient = (TcpClient)ar.AsyncState;
-											tmpClient.EndConnect(ar);
-										}
+										waitHandler.Set();
+										TcpClient tmpClient = (TcpClient)ar.AsyncState;
+										tmpClient.EndConnect(ar);
 									}
-									catch
-									{
-										//取得をやめた後や、接続できなかったとき
-									}
-								};
-						}
+								}
+								catch
+								{
+									//取得をやめた後や、接続できなかったとき
+								}
+							};
 						client.BeginConnect(liveInfo.MessageServerAddress,
 														liveInfo.MessageServerPort,
 														callback,

@@ -134,8 +134,7 @@ namespace NicoApi
         {
             _cookies = new CookieContainer();
             ICookieGetter getter = CookieGetter.CreateInstance(status);
-            CookieCollection cols = getter.GetCookieCollection(new Uri(NicoApi.NicoBase.
-                LIVE_URL));
+            CookieCollection cols = getter.GetCookieCollection(new Uri(LIVE_URL));
             if (cols["user_session"] != null)
             {
                 _cookies.Add(cols);
@@ -331,7 +330,7 @@ namespace NicoApi
             return getResponseText(url, Encoding.UTF8, timeout);
         }
         /// <summary>
-        /// WebRequestで指定したURLにアクセスし、指定したエンコードでデコードしうた痛を返します。
+        /// WebRequestで指定したURLにアクセスし、指定したエンコードでデコードした応答を返します。
         /// </summary>
         /// <param name="url">URL</param>
         /// <param name="encoding">エンコード</param>

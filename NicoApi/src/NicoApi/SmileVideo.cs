@@ -121,9 +121,9 @@ namespace NicoApi
 				req.Timeout = DEFAULT_TIMEOUT;
 				req.CookieContainer = _cookies;
 
-				using (Stream postData2 = req.GetRequestStream())
+				using (Stream requestStream = req.GetRequestStream())
 				{
-					postData2.Write(postBytes, 0, postBytes.Length);
+					requestStream.Write(postBytes, 0, postBytes.Length);
 				}
 
 				using (HttpWebResponse res = (HttpWebResponse)req.GetResponse())
@@ -573,21 +573,21 @@ namespace NicoApi
 
 		private string tempToSaveFile(string fileName, string extention, string tempName)
 		{
-			string foo = fileName + extention;
-			File.Delete(foo);
-			if (!File.Exists(foo))
+			string savePath = fileName + extention;
+			File.Delete(savePath);
+			if (!File.Exists(savePath))
 			{
 				//同名ファイルが無ければそのままコピー
-				File.Move(tempName, foo);
+				File.Move(tempName, savePath);
 			}
 			else
 			{
 				//同名ファイルが存在すれば代替ファイル名作成してコピー
-				foo = makeAlternativeFileName(fileName, extention);
-				File.Move(tempName, foo);
+				savePath = makeAlternativeFileName(fileName, extention);
+				File.Move(tempName, savePath);
 			}
 			File.Delete(tempName);
-			FileInfo fi = new FileInfo(foo);
+			FileInfo fi = new FileInfo(savePath);
 			return fi.FullName;
 		}
 
